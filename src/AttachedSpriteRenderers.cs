@@ -1,0 +1,108 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Copies the chosen color channels of this SpriteRenderer to the attached renderers, and
+/// optionally to the children, whenever its color changes.
+/// </summary>
+public class AttachedSpriteRenderers : MonoBehaviour
+{
+	[Header ("Dependencies")]
+	public List <SpriteRenderer> attached_SP = new List <SpriteRenderer> ();
+
+	[Header ("Color Channels")]
+	public bool r = true;
+	public bool g = true;
+	public bool b = true;
+	public bool a = true;
+
+	[Header ("Children SpriteRenderers")]
+	public bool includeChildren = false;
+	public bool checkChildrenInRuntime = false;
+
+	private SpriteRenderer[] children_SP;
+	private int lastChildrenCount;
+
+	private SpriteRenderer self_SP;
+
+	private Color currentColor;
+	private Color lastColor;
+	
+	// Use this for initialization
+	void Start ()
+	{
+		self_SP = GetComponent <SpriteRenderer> ();
+	
+		// Without runtime checks, the children are gathered once at Start. Children added later
+		// are not tinted.
+		if (includeChildren && !checkChildrenInRuntime)
+		{
+			children_SP = transform.GetComponentsInChildren <SpriteRenderer> ();
+		}
+
+		lastColor = self_SP.color;
+	}
+	
+	// Update is called once per frame
+	void Update ()
+	{
+		// Children are gathered again only when the direct child count changes. Changes deeper in
+		// the hierarchy are not noticed.
+		if (includeChildren && checkChildrenInRuntime && lastChildrenCount != transform.childCount)
+		{
+			children_SP = transform.GetComponentsInChildren <SpriteRenderer> ();
+			lastChildrenCount = transform.childCount;
+		}
+
+		currentColor = self_SP.color;
+
+		// The copy runs only on frames where the color changed, so tints set by hand on the
+		// attached renderers stay until the next change.
+		if (currentColor != lastColor)
+		{
+			// Here we go already....
+			for (int i = 0; i < attached_SP.Count; i ++)
+			{
+				Color attV_color = attached_SP [i].color;
+
+				if (r)
+					attV_color = new Color (currentColor.r, attV_color.g, attV_color.b, attV_color.a);
+
+				if (g)
+					attV_color = new Color (attV_color.r, currentColor.g, attV_color.b, attV_color.a);
+
+				if (b)
+					attV_color = new Color (attV_color.r, attV_color.g, currentColor.b, attV_color.a);
+
+				if (a)
+					attV_color = new Color (attV_color.r, attV_color.g, attV_color.b, currentColor.a);
+
+				attached_SP [i].color = attV_color;
+			}
+
+			if (includeChildren && children_SP != null)
+			{
+				for (int i = 0; i < children_SP.Length; i ++)
+				{
+					Color attV_color = children_SP [i].color;
+					
+					if (r)
+						attV_color = new Color (currentColor.r, attV_color.g, attV_color.b, attV_color.a);
+					
+					if (g)
+						attV_color = new Color (attV_color.r, currentColor.g, attV_color.b, attV_color.a);
+					
+					if (b)
+						attV_color = new Color (attV_color.r, attV_color.g, currentColor.b, attV_color.a);
+					
+					if (a)
+						attV_color = new Color (attV_color.r, attV_color.g, attV_color.b, currentColor.a);
+					
+					children_SP [i].color = attV_color;
+				}
+			}
+		}
+
+		lastColor = currentColor;
+	}
+}

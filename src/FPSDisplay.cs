@@ -1,0 +1,38 @@
+using UnityEngine;
+
+/// <summary>
+/// Draws the smoothed frame time and FPS in the top-left corner, with text two percent of the
+/// screen height.
+/// </summary>
+public class FPSDisplay : MonoBehaviour
+{
+	public Color fpsTextColor;
+	
+	private float deltaTime = 0.0f;
+	
+	void Update ()
+	{
+		// Exponential moving average: each frame moves it 10% toward the latest delta.
+		deltaTime += (Time.deltaTime - deltaTime) * 0.1f; // Smoothened sums! ^__^
+	}
+	
+	void OnGUI ()
+	{
+		int w = Screen.width, h = Screen.height;
+
+		GUIStyle style = new GUIStyle ();
+		
+		Rect rect = new Rect (0, 0, w, h * 2 / 100);
+
+		style.alignment = TextAnchor.UpperLeft;
+		style.fontSize = h * 2 / 100;
+		style.normal.textColor = fpsTextColor;
+
+		float msec = deltaTime * 1000.0f;
+		float fps = 1.0f / deltaTime;
+
+		string text = string.Format ("{0:0.0} ms ({1:0.} fps)", msec, fps);
+
+		GUI.Label (rect, text, style);
+	}
+}
