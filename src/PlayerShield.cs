@@ -1,7 +1,6 @@
 using UnityEngine;
 using DG.Tweening;
 using DarkTonic.MasterAudio;
-using Spine.Unity;
 
 public class PlayerShield : MonoBehaviour
 {

@@ -1,0 +1,10 @@
+/// <summary>
+/// A side of the playfield.
+/// </summary>
+public enum Side
+{
+	Right,
+	Left,
+	Top,
+	Bottom
+}
