@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Holds fast-forward settings. Update does nothing, so none of them take effect.
+/// While fastForwardKey is held, time runs at fastForward_factor and, if enabled, the aircraft is
+/// invincible; releasing the key returns time to normal and ends the invincibility.
 /// </summary>
 public class FastForward : MonoBehaviour
 {
@@ -19,5 +20,15 @@ public class FastForward : MonoBehaviour
 
 	void Update ()
 	{
+		if (Input.GetKeyDown (fastForwardKey)) {
+			Time.timeScale = fastForward_factor;
+			if (enableAircraftInvincibility)
+				aircraftInvincibility.EnablePermanently ();
+		}
+		if (Input.GetKeyUp (fastForwardKey)) {
+			Time.timeScale = 1f;
+			if (enableAircraftInvincibility)
+				aircraftInvincibility.Disable ();
+		}
 	}
 }

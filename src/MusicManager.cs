@@ -92,13 +92,11 @@ public class MusicManager : MonoBehaviour
 			musicProfiles [profileIndex].soundState.ActingVariation.VarAudio.DOPitch (customPitchFade_destination, customFadeOut_duration)
 				.SetEase (musicProfiles [profileIndex].fadeOut_easeType)
 				.SetUpdate (musicProfiles [profileIndex].fadeOut_ignoreTimeScale);
-
-			// The current-music fields are cleared only when pitchFade is on; with pitchFade off
-			// they still point at the fading track.
-			currentMusic_tag = string.Empty;
-			currentMusic_index = -1;
-			currentMusic_soundState = null;
 		}
+
+		currentMusic_tag = string.Empty;
+		currentMusic_index = -1;
+		currentMusic_soundState = null;
 	}
 
 	public void StopMusicInstantly (string profileTag)

@@ -38,7 +38,9 @@ namespace UnityEngine
 		internal List<Component> components = new List<Component>();
 		internal bool active = true, asset, keep;
 		public string tag = "Untagged";
-		public int layer;
+		int lay;
+		// As in Unity, a layer outside 0..31 (NameToLayer's -1) is refused and the layer stays.
+		public int layer { get { return lay; } set { if (value >= 0 && value < 32) lay = value; } }
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)

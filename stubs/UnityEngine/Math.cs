@@ -133,7 +133,7 @@ namespace UnityEngine
 
 		public static float MoveTowards (float current, float target, float maxDelta)
 		{
-			return Math.Abs (target - current) <= maxDelta ? target : current + Math.Sign (target - current) * maxDelta;
+			return Math.Abs (target - current) <= maxDelta ? target : current + Sign (target - current) * maxDelta;
 		}
 
 		public static float MoveTowardsAngle (float current, float target, float maxDelta)

@@ -109,7 +109,12 @@ namespace UnityEngine
 		// This frame's labels, for the host to read.
 		public static List<string> labels = new List<string>();
 		public static void Label(Rect position, string text, GUIStyle style) { labels.Add(text); }
+		// The button the host clicks, by its text.
+		internal static string clicked;
+		public static bool Button(Rect position, string text) { return text == clicked; }
 	}
+
+	public class GUIContent { }
 }
 
 namespace UnityEngine.UI
