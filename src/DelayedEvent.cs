@@ -75,8 +75,7 @@ public class DelayedEvent : MonoBehaviour
 			
 			Invoke ("ExecuteEvent", delay);
 		}else {
-			// The counter is never reset here, so a restart keeps the elapsed real time already
-			// built up.
+			realtimeSinceStartup = 0;
 			lastRealtimeSinceStartup = Time.realtimeSinceStartup;
 			
 			executed = false;

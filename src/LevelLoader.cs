@@ -652,9 +652,9 @@ public class LevelLoader : MonoBehaviour
 		// about 0.67 seconds.
 		Invoke("DestroyOneTimeLoadEnemy", oneTimeLoading_cleanDelay / 3);
 
-		cameraEffectsTriggerer.UseEffect("Glitch", 0.25f);
-		cameraEffectsTriggerer.UseEffect("Negative", 0.25f);
-		cameraEffectsTriggerer.UseEffect("Grayscale", 0.25f);
+		oneTimeLoading_cameraEffectsTriggerer.UseEffect("Glitch", 0.25f);
+		oneTimeLoading_cameraEffectsTriggerer.UseEffect("Negative", 0.25f);
+		oneTimeLoading_cameraEffectsTriggerer.UseEffect("Grayscale", 0.25f);
 
 		// Audio is muted for the whole one-time load and restored to 1 in CleanOneTimeLoading.
 		AudioListener.volume = 0;

@@ -120,7 +120,7 @@ public class OnTouchEvent : MonoBehaviour
 			}
 
 			// Position
-			touchPosition = transform.InverseTransformPoint (returnedCollider.transform.position);
+			touchPosition = returnedCollider.transform.position;
 			Rigidbody2D otherRigidbody = returnedCollider.GetComponent <Rigidbody2D> ();
 			if (otherRigidbody == null) {
 				otherRigidbody = GetComponent <Rigidbody2D> ();
@@ -154,7 +154,7 @@ public class OnTouchEvent : MonoBehaviour
 			}
 
 			// Position
-			touchPosition = transform.InverseTransformPoint (returnedCollider.transform.position);
+			touchPosition = returnedCollider.transform.position;
 			Rigidbody2D otherRigidbody = returnedCollider.GetComponent <Rigidbody2D> ();
 			if (otherRigidbody == null) {
 				otherRigidbody = GetComponent <Rigidbody2D> ();

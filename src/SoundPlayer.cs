@@ -76,9 +76,8 @@ public class SoundPlayer : MonoBehaviour
         if (currentSoundState != null)
         {
             volumeFade_tweener.Kill(true);
-            // Fades volume (and pitch) to 0; the variation itself is not paused and keeps playing
-            // silently.
-            volumeFade_tweener = currentSoundState.ActingVariation.VarAudio.DOFade(0, fade_duration).SetEase(fade_easeType).SetDelay(fade_delay);
+            // Fades volume (and pitch) to 0, then pauses the variation.
+            volumeFade_tweener = currentSoundState.ActingVariation.VarAudio.DOFade(0, fade_duration).SetEase(fade_easeType).SetDelay(fade_delay).OnComplete(PauseCurrentSound);
 
             if (pitchFading)
             {

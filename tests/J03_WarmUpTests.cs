@@ -13,12 +13,15 @@ public class J03_WarmUpTests : WorldTest
 		l.oneTimeLoading_prefabs.Add(Host.Prefab("Spark"));
 		l.oneTimeLoading_popcornEnemyPrefab = Host.Prefab("Popcorn");
 		l.oneTimeLoading_popcornEnemyPrefab.AddComponent<EnemyDestroyer>();
-		l.oneTimeLoading_cameraEffectsTriggerer = l.cameraEffectsTriggerer;
 		Transform acc = null, systems = null;
 		DOTweenAnimation wait = null;
 		Host.Build(() => {
 			new GameObject("Aircraft");
 			new GameObject("Canvas");
+			CameraEffectsTriggerer c = l.oneTimeLoading_cameraEffectsTriggerer = new GameObject("LoadingCamera").AddComponent<CameraEffectsTriggerer>();
+			c.glitchComponent = c.gameObject.AddComponent<Colorful.Glitch>();
+			c.negativeComponent = c.gameObject.AddComponent<Colorful.Negative>();
+			c.grayscaleComponent = c.gameObject.AddComponent<Colorful.Grayscale>();
 			systems = new GameObject("Systems").transform;
 			systems.gameObject.AddComponent<TemporaryObjectsCreator>();
 			systems.gameObject.AddComponent<TimeFreeze>();
@@ -37,7 +40,8 @@ public class J03_WarmUpTests : WorldTest
 		Assert.Equal(3, acc.childCount);
 		Assert.Equal(new Vector3(0, 3.5f, 0), acc.FindChild("Popcorn(Clone)").position);
 		Assert.Equal(0, AudioListener.volume);
-		Assert.True(l.cameraEffectsTriggerer.glitchComponent.enabled);
+		Assert.True(l.oneTimeLoading_cameraEffectsTriggerer.glitchComponent.enabled);
+		Assert.False(l.cameraEffectsTriggerer.glitchComponent.enabled);
 
 		Host.Run(0.7f);
 		Assert.Null(acc.FindChild("Popcorn(Clone)"));

@@ -102,7 +102,6 @@ public class J19_SoundTests : WorldTest
 		Host.Run(1.05f);
 		Assert.Equal(0, jingle.volume);
 		Assert.Equal(0, jingle.pitch);
-		p.PauseCurrentSound();
 		Assert.True(jingle.paused);
 		p.PlaySound("Jingle");
 		Object.Destroy(p.gameObject);

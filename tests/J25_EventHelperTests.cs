@@ -88,9 +88,12 @@ public class J25_EventHelperTests : WorldTest
 		Host.Run(0.2f);
 		Assert.Equal(1, real);
 		Assert.Equal(0, endless);
+		late.Restart();
+		Host.Run(0.9f);
+		Assert.Equal(1, real);
 		Time.timeScale = 1;
 		Host.Run(3.1f);
-		Assert.Equal(1, real);
+		Assert.Equal(2, real);
 		Assert.Equal(6, endless);
 	}
 
@@ -182,14 +185,22 @@ public class J25_EventHelperTests : WorldTest
 		Assert.True((systems.GetChild(0).position - new Vector3(4, 0, 0)).magnitude < 0.01f);
 		Host.Run(1);
 		Assert.Equal(1, fired);
+		// A collider whose body is on its parent gives no ray: the prefab goes where it touched.
+		Host.Build(() => Stone(-5, 9, true));
+		Host.Run(1);
+		Assert.Equal(2, fired);
+		Assert.True((systems.GetChild(1).position - new Vector3(3.8f, 0, 0)).magnitude < 0.2f);
 	}
 
-	static void Stone(float x, int layer)
+	static void Stone(float x, int layer, bool colliderOnChild = false)
 	{
 		Rigidbody2D body = Add<Rigidbody2D>("Stone");
 		body.gameObject.layer = layer;
 		body.transform.position = new Vector3(x, 0, 0);
 		body.velocity = new Vector2(10, 0);
-		body.gameObject.AddComponent<CircleCollider2D>().radius = 0.25f;
+		CircleCollider2D c = colliderOnChild ? Add<CircleCollider2D>("Pebble") : body.gameObject.AddComponent<CircleCollider2D>();
+		c.radius = 0.25f;
+		c.gameObject.layer = layer;
+		if (colliderOnChild) c.transform.SetParent(body.transform, false);
 	}
 }
