@@ -138,9 +138,8 @@ public class EnemyDestroyer : MonoBehaviour
 
             if (useMiniExplosionsForStandardDestroy)
             {
-                // Called with its own defaults, so the requested flags stored above are
-                // overwritten with true except where its parameters differ.
-                DestroySelfWithMiniExplosions();
+                // The requested flags carry over; the mini-explosion sounds follow the explosion sound.
+                DestroySelfWithMiniExplosions(explode, useTimeFreeze, shake, useGlitchEffect, useNegativeEffect, useGrayscaleEffect, emitExplosionSound, emitExplosionSound, harmfulDestructionIfAvailable, useShockwave, emitScore);
             }
             else
             {

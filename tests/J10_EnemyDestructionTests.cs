@@ -170,5 +170,18 @@ public class J10_EnemyDestructionTests : WorldTest
 		Assert.Equal(3, Count("Boom"));
 		Assert.Equal(3, Count("Mini"));
 		Assert.Equal(1, minis);
+
+		// A quiet destroy of a mini-chain enemy keeps its flags: no blasts and no damage.
+		Host.Build(() => enemy = Enemy(-1));
+		enemy.useMiniExplosionsForStandardDestroy = true;
+		enemy.miniExplosionPrefabName = "Mini";
+		Host.Frame();
+		float health = Health();
+		enemy.DestroySelfWithoutEffects();
+		Host.Run(1.5f);
+		Assert.False(enemy);
+		Assert.Equal(3, Count("Mini"));
+		Assert.Equal(3, Count("Boom"));
+		Assert.Equal(health, Health());
 	}
 }
