@@ -90,7 +90,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && !c.destroyed); }
 		public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed); }
 		public T[] GetComponents<T>() { return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray(); }
-		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			List<T> list = new List<T>();
@@ -120,12 +119,8 @@ namespace UnityEngine
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
 		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() { return gameObject.GetComponentInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObject.GetComponentsInChildren<T>(includeInactive); }
-		public T GetComponentInParent<T>() { return gameObject.GetComponentInParent<T>(); }
 	}
 
 	public class Behaviour : Component
@@ -148,9 +143,7 @@ namespace UnityEngine
 	{
 		internal bool awoken, started;
 		public void Invoke(string method, float time) { World.invokes.Add(new World.Call { target = this, method = method, due = Time.time + time }); }
-		public void CancelInvoke() { World.invokes.RemoveAll(c => c.target == this); }
 		public void CancelInvoke(string method) { World.invokes.RemoveAll(c => c.target == this && c.method == method); }
-		public bool IsInvoking(string method) { return World.invokes.Any(c => c.target == this && c.method == method); }
 	}
 
 	public class Transform : Component, System.Collections.IEnumerable
@@ -194,12 +187,10 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 		public Transform FindChild(string n) { return children.FirstOrDefault(c => c.name == n); }
-		public Transform Find(string n) { return FindChild(n); }
 		public System.Collections.IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
 		public Vector3 localPosition { get { return pos; } set { pos = value; } }
 		public Vector3 localEulerAngles { get { return euler; } set { euler = value; } }
-		public Quaternion localRotation { get { return Quaternion.Euler(euler.x, euler.y, euler.z); } set { euler = value.eulerAngles; } }
 		public Vector3 localScale { get { return scale; } set { scale = value; } }
 		public Vector3 lossyScale
 		{
@@ -226,7 +217,6 @@ namespace UnityEngine
 			set { pos = up == null ? value : up.InverseTransformPoint(value); }
 		}
 		public Vector3 forward { get { return new Vector3(0, 0, 1); } }
-		public Vector3 right { get { float a = eulerAngles.z * Mathf.Deg2Rad; return new Vector3(Mathf.Cos(a), Mathf.Sin(a), 0); } }
 
 		public Vector3 TransformPoint(Vector3 p)
 		{
@@ -241,7 +231,6 @@ namespace UnityEngine
 			float a = -eulerAngles.z * Mathf.Deg2Rad, x = p.x - o.x, y = p.y - o.y;
 			return new Vector3((x * Mathf.Cos(a) - y * Mathf.Sin(a)) / s.x, (x * Mathf.Sin(a) + y * Mathf.Cos(a)) / s.y, (p.z - o.z) / s.z);
 		}
-		public void Translate(Vector3 d) { position += d; }
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			float a = angle * Mathf.Deg2Rad * Mathf.Sign(axis.z), x = position.x - point.x, y = position.y - point.y;

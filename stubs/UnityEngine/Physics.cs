@@ -5,15 +5,13 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode2D { Force, Impulse }
+	public enum ForceMode2D { Impulse }
 
 	public class Rigidbody2D : Component
 	{
 		internal Vector2? moveTo;
 		internal float? rotateTo;
 		public Vector2 velocity;
-		public float angularVelocity, mass = 1;
-		public bool isKinematic;
 		public Vector2 position { get { return transform.position; } set { transform.position = new Vector3(value.x, value.y, transform.position.z); } }
 		public float rotation
 		{
@@ -22,17 +20,15 @@ namespace UnityEngine
 		}
 		public void MovePosition(Vector2 p) { moveTo = p; }
 		public void MoveRotation(float angle) { rotateTo = angle; }
-		public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
-		{
-			velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
-		}
+		// The game only gives impulses, to bodies of mass 1.
+		public void AddForce(Vector2 force, ForceMode2D mode) { velocity += force; }
 	}
 
 	public class Collider2D : Behaviour
 	{
 		public Vector2 offset;
 		public bool isTrigger;
-		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
+		public Rigidbody2D attachedRigidbody { get { return gameObject.GetComponentInParent<Rigidbody2D>(); } }
 		internal Vector2 Center { get { return transform.TransformPoint(offset); } }
 		internal virtual bool Contains(Vector2 p) { return false; }
 		internal virtual float Reach { get { return 0; } }
@@ -80,10 +76,8 @@ namespace UnityEngine
 	public class Collision2D
 	{
 		public Collider2D collider;
-		public Rigidbody2D rigidbody;
 		public ContactPoint2D[] contacts;
 		public GameObject gameObject { get { return collider.gameObject; } }
-		public Transform transform { get { return collider.transform; } }
 	}
 
 	public struct RaycastHit2D
@@ -91,8 +85,6 @@ namespace UnityEngine
 		public Collider2D collider;
 		public Vector2 point;
 		public float distance;
-		public Transform transform { get { return collider == null ? null : collider.transform; } }
-		public static implicit operator bool(RaycastHit2D h) { return h.collider != null; }
 	}
 
 	public static class Physics2D
@@ -122,7 +114,7 @@ namespace UnityEngine
 			float dt = Time.fixedDeltaTime;
 			foreach (Rigidbody2D body in Host.FindAll<Rigidbody2D>().Where(r => r.gameObject.activeInHierarchy)) {
 				body.position = body.moveTo ?? body.position + body.velocity * dt;
-				body.rotation = body.rotateTo ?? body.rotation + body.angularVelocity * dt;
+				if (body.rotateTo.HasValue) body.rotation = body.rotateTo.Value;
 				body.moveTo = null;
 				body.rotateTo = null;
 			}
@@ -154,7 +146,7 @@ namespace UnityEngine
 		static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase, Vector2 point)
 		{
 			if (self.destroyed || other.destroyed) return;
-			object arg = trigger ? (object)other : new Collision2D { collider = other, rigidbody = other.attachedRigidbody, contacts = new[] { new ContactPoint2D { point = point } } };
+			object arg = trigger ? (object)other : new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point } } };
 			List<GameObject> targets = new List<GameObject> { self.gameObject };
 			Rigidbody2D body = self.attachedRigidbody;
 			if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);
