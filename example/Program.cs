@@ -82,7 +82,9 @@ static class Program
 		enemy.AddComponent<EnemyHealthSystem>();
 		enemy.AddComponent<EnemyCollisionSystem>().collisionSoundGroupName = "Ram";
 		enemy.AddComponent<SpriteFlash>();
-		ScorePointsEmitter emitter = enemy.AddComponent<ScorePointsEmitter>();
+		// On a child: at destruction the emitter moves to DestroyedScoreEmittersAccumulator and its total outlives the enemy.
+		GameObject emitterGo = Go("ScorePointsEmitter", enemy);
+		ScorePointsEmitter emitter = emitterGo.AddComponent<ScorePointsEmitter>();
 		emitter.scorePoints = 5;
 		enemy.AddComponent<EnemyDestroyer>().scorePointsEmitter = emitter;
 		enemy.AddComponent<Kick>().strength = 2;
@@ -92,7 +94,7 @@ static class Program
 		Transform[] scalers = new Transform[3];
 		TextMesh[] totals = new TextMesh[3];
 		for (int i = 0; i < 3; i++) {
-			circles[i] = Art(Go("MultiplierCircle_x" + (3 - i), enemy));
+			circles[i] = Art(Go("MultiplierCircle_x" + (3 - i), emitterGo));
 			scalers[i] = Go("SizeScaler", circles[i].gameObject).transform;
 			totals[i] = Go("Total", scalers[i].gameObject).AddComponent<TextMesh>();
 			totals[i].gameObject.SetActive(false);
@@ -180,7 +182,7 @@ static class Program
 
 	static void Level()
 	{
-		GameObject ma = Audio("Heat", "Overheated", "OverheatExplosion", "CooledDown", "Shot", "Impact_1", "Explosion_1", "Trigger_2_mod1", "RadarArrow", "Ram");
+		GameObject ma = Audio("Heat", "Overheated", "OverheatExplosion", "CooledDown", "Shot", "Impact_1", "Explosion_1", "Trigger_2_mod1", "RadarArrow", "Ram", "VulnerableShot");
 		GameObject act = Go("LevelActivator", Go("LevelAccumulator"));
 		act.SetActive(false);
 		GameObject systems = Go("Systems", act);
@@ -223,6 +225,7 @@ static class Program
 		gunner.accumulator = projectiles; gunner.effects_Accumulator = effects; gunner.systems = systems;
 		gunner.heatSystem = heat; gunner.targetRigidbody = aircraft.GetComponent<Rigidbody2D>();
 		gunner.keyboardFireKey = KeyCode.Space; gunner.cameraShaker = uiShaker;
+		gunner.vulnerableBullets_Colors.Add(Color.red); gunner.vulnerableBullets_Sound = Group(ma, "VulnerableShot");
 		gunner.ejectorSlots.Add(new PlayerGunner.EjectorSlot { projectile = bullet, spawnRadius = 0.5f, spawnAngle = 90, propulsionAngle = 90 });
 
 		GameObject pauseGo = Go("PauseGame", act);
@@ -257,6 +260,7 @@ static class Program
 		record.scorePointsAccumulator = score;
 		record.highScoreObject_SP = Art(Go("NewHighScore", canvas));
 		record.creationTween_duration = 0.5f;
+		record.newHighScoreObject_scale = Vector3.one;
 		score.highScoreManager = record;
 		hits.onFatalHit.AddListener(score.ShowFinalScore);
 		hits.onFatalHit.AddListener(() => wreck.DestroySelf(1));
@@ -300,6 +304,9 @@ static class Program
 
 	static void Main()
 	{
+		// The project's layer table: overheated shots go on NoCollision, which meets no layer.
+		LayerMask.names["NoCollision"] = 8;
+		for (int i = 0; i < 32; i++) Physics2D.IgnoreLayerCollision(8, i);
 		Host.LoadPrefs(Path.Combine(Here(), "PlayerPrefs.txt"));
 		Prefabs();
 		Host.RegisterScene("Level", Level);
@@ -352,8 +359,9 @@ static class Program
 		Host.Release(KeyCode.Space);
 		Host.SetAxis("Horizontal", 0);
 		ScorePointController[] flying = Host.FindAll<ScorePointController>();
-		System.Console.WriteLine("Enemy destroyed after {0} shots: {1} explosions, {2} score points flying (multiplier x{3})", shots,
-			Host.FindAll<Transform>().Count(t => t.name == "EnemyExplosion_1[Prefab](Clone)"), flying.Length, flying.Select(p => p.GetMultiplier()).FirstOrDefault());
+		System.Console.WriteLine("Enemy destroyed after {0} shots: {1} explosions, {2} score points flying (multiplier x{3}), total shown {4}", shots,
+			Host.FindAll<Transform>().Count(t => t.name == "EnemyExplosion_1[Prefab](Clone)"), flying.Length, flying.Select(p => p.GetMultiplier()).FirstOrDefault(),
+			Host.FindAll<TextMesh>().Where(t => t.name == "Total" && t.gameObject.activeInHierarchy).Select(t => t.text).FirstOrDefault());
 
 		ScorePointsAccumulator score = Find<ScorePointsAccumulator>();
 		Until(() => Host.FindAll<ScorePointController>().Length == 0, 10, "the points' arrival");

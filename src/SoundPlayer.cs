@@ -52,12 +52,13 @@ public class SoundPlayer : MonoBehaviour
     {
         if (soundGroupName != string.Empty)
         {
+            // Kill(true) completes the old fades (a pause-on-complete included) before the new
+            // sound is played, so they can neither pause it nor overwrite its start values.
+            volumeFade_tweener.Kill(true);
+            pitchFade_tweener.Kill(true);
             currentSoundState = MasterAudio.PlaySound(soundGroupName);
             // Starts silent so the fade rises from 0 to fade_destination after fade_delay.
             currentSoundState.ActingVariation.VarAudio.volume = 0;
-            // Kill(true) completes the old fade, jumping it to its end value, before the new one
-            // takes over.
-            volumeFade_tweener.Kill(true);
             volumeFade_tweener = currentSoundState.ActingVariation.VarAudio.DOFade(fade_destination, fade_duration).SetEase(fade_easeType).SetDelay(fade_delay);
 
             if (pitchFading)
@@ -65,7 +66,6 @@ public class SoundPlayer : MonoBehaviour
                 // Pitch also starts at 0 and rises together with the volume.
                 currentSoundState.ActingVariation.VarAudio.pitch = 0;
 
-                pitchFade_tweener.Kill(true);
                 pitchFade_tweener = currentSoundState.ActingVariation.VarAudio.DOPitch(pitchFade_destination, fade_duration).SetEase(fade_easeType).SetDelay(fade_delay);
             }
         }

@@ -23,7 +23,7 @@ public class TweenToTargetPosition : MonoBehaviour {
 
         // speed is units per second because of SetSpeedBased; autokill is off so the tween stays
         // reusable for ChangeValues.
-        movementTweener = transform.DOLocalMove(target.transform.position, speed).SetSpeedBased(true).SetEase(easeType).SetAutoKill(false);
+        movementTweener = transform.DOMove(target.transform.position, speed).SetSpeedBased(true).SetEase(easeType).SetAutoKill(false);
     }
 
     void Update() {

@@ -99,6 +99,13 @@ public class J19_SoundTests : WorldTest
 		Assert.Equal(0.8f, jingle.volume, 4);
 		Assert.Equal(1, jingle.pitch, 4);
 		p.PauseCurrentSound_withFade();
+		Host.Run(0.4f);
+		// A fade-in during the fade-out completes the old fade first: its pause does not stop the new sound.
+		p.PlaySound_withFade("Jingle");
+		Host.Run(1.05f);
+		Assert.True(jingle.isPlaying);
+		Assert.Equal(0.8f, jingle.volume, 4);
+		p.PauseCurrentSound_withFade();
 		Host.Run(1.05f);
 		Assert.Equal(0, jingle.volume);
 		Assert.Equal(0, jingle.pitch);

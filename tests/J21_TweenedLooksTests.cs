@@ -35,7 +35,11 @@ public class J21_TweenedLooksTests : WorldTest
 			particles.loops = 1;
 			target = new GameObject("Target");
 			target.transform.position = new Vector3(3, 4, 0);
+			// The mover starts at the origin under a parent that is not: it is fed world positions.
+			GameObject holder = new GameObject("Holder");
+			holder.transform.position = new Vector3(0, 5, 0);
 			TweenToTargetPosition move = (mover = new GameObject("Mover")).AddComponent<TweenToTargetPosition>();
+			mover.transform.parent = holder.transform;
 			move.targetName = "Target";
 			move.speed = 5;
 			move.easeType = Ease.Linear;
