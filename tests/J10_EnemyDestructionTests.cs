@@ -8,12 +8,7 @@ public class J10_EnemyDestructionTests : WorldTest
 	// Systems, shaker, ripple camera, main camera with effects, audio, and an aircraft that can be hit.
 	static void Scene()
 	{
-		GameObject systems = new GameObject("Systems");
-		systems.AddComponent<TemporaryObjectsCreator>();
-		systems.AddComponent<TimeFreeze>();
-		systems.AddComponent<Referencer>();
-		new GameObject("CamerasShaker").AddComponent<Shaker>();
-		new GameObject("RippleCamera_3").AddComponent<RippleEffect>();
+		LevelSystems();
 		GameObject cam = new GameObject("Camera") { tag = "MainCamera" };
 		cam.AddComponent<Camera>();
 		CameraEffectsTriggerer fx = cam.AddComponent<CameraEffectsTriggerer>();

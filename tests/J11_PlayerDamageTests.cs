@@ -9,12 +9,7 @@ public class J11_PlayerDamageTests : WorldTest
 	// The aircraft with its damage parts, and the scene objects PlayerCollisionSystem looks up.
 	static PlayerCollisionSystem Aircraft()
 	{
-		GameObject systems = new GameObject("Systems");
-		systems.AddComponent<TemporaryObjectsCreator>();
-		systems.AddComponent<TimeFreeze>();
-		systems.AddComponent<Referencer>();
-		new GameObject("CamerasShaker").AddComponent<Shaker>();
-		new GameObject("RippleCamera_3").AddComponent<RippleEffect>();
+		LevelSystems();
 		GameObject ma = new GameObject("MasterAudio");
 		ma.AddComponent<MasterAudio>();
 		new GameObject("Crash").transform.parent = ma.transform;
