@@ -16,6 +16,6 @@ public class ActivateComponentDelayed : MonoBehaviour
 
 	private void ActivateComponent ()
 	{
-		(GetComponent (componentType) as MonoBehaviour).enabled = true;
+		(GetComponent (componentType) as Behaviour).enabled = true;
 	}
 }

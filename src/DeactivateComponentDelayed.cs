@@ -16,6 +16,6 @@ public class DeactivateComponentDelayed : MonoBehaviour
 	
 	private void DeactivateComponent ()
 	{
-		(GetComponent (componentType) as MonoBehaviour).enabled = false;
+		(GetComponent (componentType) as Behaviour).enabled = false;
 	}
 }

@@ -17,7 +17,8 @@ public class DelayedEvent : MonoBehaviour
 	private float realtimeSinceStartup;
 	private float lastRealtimeSinceStartup; // Setup on Executing...
 	
-	private bool executed;
+	// Nothing waits on real time until Restart.
+	private bool executed = true;
 
 	[Header ("Startup Settings")]
 	public bool onStart = true;

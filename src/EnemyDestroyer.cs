@@ -139,7 +139,7 @@ public class EnemyDestroyer : MonoBehaviour
             if (useMiniExplosionsForStandardDestroy)
             {
                 // The requested flags carry over; the mini-explosion sounds follow the explosion sound.
-                DestroySelfWithMiniExplosions(explode, useTimeFreeze, shake, useGlitchEffect, useNegativeEffect, useGrayscaleEffect, emitExplosionSound, emitExplosionSound, harmfulDestructionIfAvailable, useShockwave, emitScore);
+                DestroySelfWithMiniExplosions(explode, useTimeFreeze, shake, useGlitchEffect, useNegativeEffect, useGrayscaleEffect, emitExplosionSound, emitExplosionSound, harmfulDestructionIfAvailable, useShockwave, emitScore, executeExplosionsEvent);
             }
             else
             {
@@ -152,7 +152,7 @@ public class EnemyDestroyer : MonoBehaviour
 
     private void DestroySelfWithSomeEffects()
     {
-        // With no player aircraft in the scene nothing happens, not even destroying this object.
+        // With no player aircraft in the scene the effects are skipped, but the object is still destroyed.
         if (aircraft)
         {
             if (explode)
@@ -276,10 +276,10 @@ public class EnemyDestroyer : MonoBehaviour
                     }
                 }
             }
-
-            // Runs last because every step above reads this object's position or components.
-            Destroy(gameObject);
         }
+
+        // Runs last because every step above reads this object's position or components.
+        Destroy(gameObject);
     }
 
     public void DestroySelfWithoutEffects()
@@ -318,7 +318,7 @@ public class EnemyDestroyer : MonoBehaviour
     /// <summary>
     /// Disables the collider first so the enemy stops taking hits while the chain plays out.
     /// </summary>
-    public void DestroySelfWithMiniExplosions(bool requested_explode = true, bool requested_useTimeFreeze = true, bool requested_shake = true, bool requested_useGlitchEffect = true, bool requested_useNegativeEffect = true, bool requested_useGrayscaleEffect = true, bool requested_emitExplosionSound = true, bool requested_emitMiniExplosionsSound = true, bool requested_harmfulDestructionIfAvailable = true, bool requested_useShockwave = true, bool requested_emitScore = true)
+    public void DestroySelfWithMiniExplosions(bool requested_explode = true, bool requested_useTimeFreeze = true, bool requested_shake = true, bool requested_useGlitchEffect = true, bool requested_useNegativeEffect = true, bool requested_useGrayscaleEffect = true, bool requested_emitExplosionSound = true, bool requested_emitMiniExplosionsSound = true, bool requested_harmfulDestructionIfAvailable = true, bool requested_useShockwave = true, bool requested_emitScore = true, bool requested_executeExplosionsEvent = true)
     {
         explode = requested_explode;
         useTimeFreeze = requested_useTimeFreeze;
@@ -331,6 +331,7 @@ public class EnemyDestroyer : MonoBehaviour
         harmfulDestructionIfAvailable = requested_harmfulDestructionIfAvailable;
         useShockwave = requested_useShockwave;
         emitScore = requested_emitScore;
+        executeExplosionsEvent = requested_executeExplosionsEvent;
 
         Collider2D collider = GetComponent<Collider2D>();
 

@@ -100,7 +100,7 @@ public class EnemyHealthSystem : MonoBehaviour
         {
             damageOutline.DOFade(0, damageOutlineTransitionDuration).SetEase(damageOutlineOutEaseType).OnComplete(DeactivateDamageOutline);
             // Scales up to 1.2 while fading so the outline appears to expand away.
-            damageOutline.transform.DOScale(1.2f, damageOutlineTransitionDuration).SetEase(damageOutlineInEaseType);
+            damageOutline.transform.DOScale(1.2f, damageOutlineTransitionDuration).SetEase(damageOutlineOutEaseType);
         }
     }
 

@@ -32,6 +32,8 @@ public class Invincibility : MonoBehaviour
     {
         invincible = true;
         selfCollider.enabled = false;
+        // A running fade would end the new one early through its Disable.
+        fadingTween.Kill();
         // With a flash ease, the overshoot argument is the flash count. For example, 3 / 0.5 gives
         // 6 flashes, and fadeOut_duration must not be 0.
         fadingTween = selfSpriteRenderer.DOFade(0, invincibilty_duration).SetEase(flashingEaseType, invincibilty_duration/fadeOut_duration, flashTween_force).OnComplete(Disable);

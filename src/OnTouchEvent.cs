@@ -55,7 +55,10 @@ public class OnTouchEvent : MonoBehaviour
 		}
 
 		//Get CamerasShaker
-		camerasShaker = GameObject.Find ("CamerasShaker").GetComponent <Shaker> ();
+		GameObject camerasShakerObject = GameObject.Find ("CamerasShaker");
+		if (camerasShakerObject) {
+			camerasShaker = camerasShakerObject.GetComponent <Shaker> ();
+		}
 	}
 
 	void OnCollisionEnter2D (Collision2D returnedCollision)
@@ -94,8 +97,8 @@ public class OnTouchEvent : MonoBehaviour
 				touched = true;
 			}
 
-			// Position
-			touchPosition = returnedCollision.contacts [0].point;
+			// Position (an exit carries no contact points)
+			touchPosition = returnedCollision.collider.transform.position;
 
 			// Angle
 			Rigidbody2D otherRigidbody = returnedCollision.collider.GetComponent <Rigidbody2D> ();

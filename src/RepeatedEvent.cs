@@ -52,6 +52,8 @@ public class RepeatedEvent : MonoBehaviour
     /// </summary>
     public void Trigger()
     {
+        // A new trigger drops the calls still pending from the last one.
+        CancelInvoke("PlayEventAtIndex");
         index = 0;
 
         for (int i = 0; i < delayedEventsWithSound.Count; i++)

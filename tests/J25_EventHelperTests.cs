@@ -70,7 +70,7 @@ public class J25_EventHelperTests : WorldTest
 	[Fact]
 	public void DelayedEventOnRealTimeIgnoresPauseAndEndlessWavesKeepComing()
 	{
-		int real = 0, endless = 0;
+		int real = 0, endless = 0, waiting = 0;
 		DelayedEvent late = null;
 		Host.Build(() => {
 			DelayedEvent d = late = Add<DelayedEvent>("Real");
@@ -79,6 +79,9 @@ public class J25_EventHelperTests : WorldTest
 			d = Add<DelayedEvent>("Endless");
 			d.delay = 0.5f; d.waitTime = 0.5f; d.waves = -1;
 			d.delayedEvent.AddListener(() => endless++);
+			d = Add<DelayedEvent>("Waiting");
+			d.ignoreTimeScale = true; d.onStart = false; d.delay = 1;
+			d.delayedEvent.AddListener(() => waiting++);
 		});
 		Time.timeScale = 0;
 		Host.Run(1.1f);
@@ -95,6 +98,7 @@ public class J25_EventHelperTests : WorldTest
 		Host.Run(3.1f);
 		Assert.Equal(2, real);
 		Assert.Equal(6, endless);
+		Assert.Equal(0, waiting);
 	}
 
 	[Fact]
@@ -103,10 +107,11 @@ public class J25_EventHelperTests : WorldTest
 		List<int> fired = new List<int>();
 		AudioSource hit = null;
 		Shaker shaker = null;
+		RepeatedEvent r = null;
 		Host.Build(() => {
 			hit = MasterAudioGroup("Hit");
 			shaker = Add<Shaker>("CamerasShaker");
-			RepeatedEvent r = Add<RepeatedEvent>("Repeated");
+			r = Add<RepeatedEvent>("Repeated");
 			r.onStart = true;
 			for (int i = 0; i < 2; i++) {
 				int n = i;
@@ -118,8 +123,12 @@ public class J25_EventHelperTests : WorldTest
 		Host.Run(0.6f);
 		Assert.Equal(new[] { 0 }, fired);
 		Assert.False(hit.isPlaying || shaker.currentlyUsingCustomIntensity);
+		// Triggered again midway: the sequence starts over.
+		r.Trigger();
 		Host.Run(1);
-		Assert.Equal(new[] { 0, 1 }, fired);
+		Assert.Equal(new[] { 0, 0 }, fired);
+		Host.Run(0.6f);
+		Assert.Equal(new[] { 0, 0, 1 }, fired);
 		Assert.True(hit.isPlaying && hit.volume == 0.5f && shaker.intensity == 0.3f);
 	}
 
@@ -190,6 +199,25 @@ public class J25_EventHelperTests : WorldTest
 		Host.Run(1);
 		Assert.Equal(2, fired);
 		Assert.True((systems.GetChild(1).position - new Vector3(3.8f, 0, 0)).magnitude < 0.2f);
+	}
+
+	[Fact]
+	public void OnTouchEventOnExitFromASolidColliderFiresWhereTheOtherLeft()
+	{
+		Transform systems = null;
+		Host.Build(() => {
+			systems = Add<TemporaryObjectsCreator>("Systems").transform;
+			CircleCollider2D wall = Add<CircleCollider2D>("Wall");
+			wall.transform.position = new Vector3(5, 0, 0);
+			wall.radius = 1;
+			OnTouchEvent touch = wall.gameObject.AddComponent<OnTouchEvent>();
+			touch.layerMask = 1 << 9; touch.onEnter = false; touch.onExit = true;
+			touch.firedPrefab = Host.Prefab("Dust");
+			Stone(0, 9);
+		});
+		Host.Run(1);
+		Assert.Equal(1, systems.childCount);
+		Assert.InRange(systems.GetChild(0).position.x, 6, 6.5f);
 	}
 
 	static void Stone(float x, int layer, bool colliderOnChild = false)

@@ -146,7 +146,7 @@ namespace UnityEngine
 		static void Deliver(Collider2D self, Collider2D other, bool trigger, string phase, Vector2 point)
 		{
 			if (self.destroyed || other.destroyed) return;
-			object arg = trigger ? (object)other : new Collision2D { collider = other, contacts = new[] { new ContactPoint2D { point = point } } };
+			object arg = trigger ? (object)other : new Collision2D { collider = other, contacts = phase == "Exit2D" ? new ContactPoint2D[0] : new[] { new ContactPoint2D { point = point } } };
 			List<GameObject> targets = new List<GameObject> { self.gameObject };
 			Rigidbody2D body = self.attachedRigidbody;
 			if (body != null && body.gameObject != self.gameObject) targets.Add(body.gameObject);
