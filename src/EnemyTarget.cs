@@ -28,7 +28,12 @@ public class EnemyTarget : MonoBehaviour
             targeter_enemyDestroyer.attachedGameObjects.Add(gameObject);
         }
 
-        transform.parent = GameObject.Find("EnemiesTargetsAccumulator_World").transform;
+        // A marker already put under the targeted object's accumulator by UseStickToTarget(false)
+        // stays there, so it keeps following its target.
+        if(!targeted || transform.parent != targeted.transform.FindChild("EnemiesTargetsAccumulator_" + targeted.name))
+        {
+            transform.parent = GameObject.Find("EnemiesTargetsAccumulator_World").transform;
+        }
     }
 
     private void OnTriggerEnter2D(Collider2D collider)

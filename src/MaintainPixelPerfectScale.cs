@@ -43,9 +43,12 @@ public class MaintainPixelPerfectScale : MonoBehaviour
             if (currentDist != desiredDistance)
             {
                 // Example: camera at z = -10 gives desiredDistance 10; an object at z = 10 is 20
-                // away, so it is scaled to 2. An object at z = 0 is skipped and keeps its current
-                // scale.
+                // away, so it is scaled to 2. An object at z = 0 gets 1:1.
                 transform.localScale = (desiredScale / desiredDistance) * currentDist;
+            }
+            else
+            {
+                transform.localScale = desiredScale;
             }
         }
 
@@ -58,6 +61,10 @@ public class MaintainPixelPerfectScale : MonoBehaviour
             if (currentDist != desiredDistance)
             {
                 rectTransform.localScale = (desiredScale / desiredDistance) * currentDist;
+            }
+            else
+            {
+                rectTransform.localScale = desiredScale;
             }
         }
     }

@@ -51,6 +51,10 @@ public class MaintainPixelPerfectScale_EditMode : MonoBehaviour
             {
                 transform.localScale = (desiredScale / desiredDistance) * currentDist;
             }
+            else
+            {
+                transform.localScale = desiredScale;
+            }
         }
 
         else
@@ -64,6 +68,10 @@ public class MaintainPixelPerfectScale_EditMode : MonoBehaviour
                 // Example: camera at z = -10 and a RectTransform at z = 5 give a distance of 15,
                 // so the scale becomes 1.5.
                 rectTransform.localScale = (desiredScale / desiredDistance) * currentDist;
+            }
+            else
+            {
+                rectTransform.localScale = desiredScale;
             }
         }
     }

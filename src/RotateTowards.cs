@@ -36,10 +36,10 @@ public class RotateTowards : MonoBehaviour {
 
     // Use this for initialization
 	void Start () {
-        // Without a Rigidbody2D, OwnVelocity reads a VelocityCalculator on this object, so one of
-        // the two must be present.
+        // Without a Rigidbody2D, or when it is not to be used, OwnVelocity reads a VelocityCalculator
+        // on this object, which must then be present.
         selfRigidbody = GetComponent<Rigidbody2D>();
-        if (!selfRigidbody) {
+        if (!selfRigidbody || !useSelfRigidbodyIfAvailable) {
             velocityCalculator = GetComponent<VelocityCalculator>();
         }
         if (!target) {
@@ -56,11 +56,14 @@ public class RotateTowards : MonoBehaviour {
         if (selfRigidbody && useSelfRigidbodyIfAvailable) {
             if (heading == Heading.OwnVelocity) {
                 Vector2 velocity = selfRigidbody.velocity;
-                float targetedAngle = HelperFunctions.RadToDeg(Mathf.Atan2(velocity.y, velocity.x));
-                float angle = Mathf.MoveTowardsAngle(selfRigidbody.rotation, targetedAngle, angularSpeed * Time.fixedDeltaTime);
-                // The offset is added before angleFactor is applied here, while the transform path
-                // at line 76 adds it after.
-                selfRigidbody.MoveRotation(angleFactor * (angle + angleOffset));
+                // A body at rest keeps its heading, as in the transform path.
+                if (velocity != Vector2.zero) {
+                    float targetedAngle = HelperFunctions.RadToDeg(Mathf.Atan2(velocity.y, velocity.x));
+                    float angle = Mathf.MoveTowardsAngle(selfRigidbody.rotation, targetedAngle, angularSpeed * Time.fixedDeltaTime);
+                    // The offset is added before angleFactor is applied here, while the transform path
+                    // in LateUpdate adds it after.
+                    selfRigidbody.MoveRotation(angleFactor * (angle + angleOffset));
+                }
             }
             if (heading == Heading.OthersVelocity && target) {
                 // targetRigidbody is only set when the target had a Rigidbody2D at Start;

@@ -129,11 +129,11 @@ public class StickToTarget : MonoBehaviour {
 
     /// <summary>
     /// Baselines are taken from the new target now, so switching does not jump by the distance
-    /// between old and new targets. All axes are recorded, unlike Start.
+    /// between old and new targets. As in Start, unselected axes are recorded as zero.
     /// </summary>
     public void SetTarget(GameObject requestedTarget) {
         target = requestedTarget;
-        lastTargetPosition = target.transform.position;
+        lastTargetPosition = new Vector3 (x ? target.transform.position.x : 0, y ? target.transform.position.y : 0, z ? target.transform.position.z : 0);
         lastTargetRotation = target.transform.localEulerAngles.z;
         lastPositionInitialized = true;
         lastRotationInitialized = true;

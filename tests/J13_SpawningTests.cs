@@ -68,7 +68,7 @@ public class J13_SpawningTests : WorldTest
 	}
 
 	[Fact]
-	public void J13_WaitsForEveryAwaitedEnemy_LeadClampedAtZero_NegativeTotalNeverSpawns_DebugSkipsWaits()
+	public void J13_WaitsForEveryAwaitedEnemy_LeadClampedAtZero_NegativeTotalNeverSpawns_DebugSkipsWaits_SpawnsAtItsMarker()
 	{
 		EnemySpawner_TimeBased c = null, d = null, w = null, x = null;
 		Host.Build(() => {
@@ -78,12 +78,13 @@ public class J13_SpawningTests : WorldTest
 			w = Timed("W", 1, 1, 0, 0, c, d);
 			x = Timed("X", 2, 0, 0.2f, 0, d);
 			x.debugMode = true;
+			x.transform.position = new Vector3(5, 1, 0);
 		});
 		Host.Frame();
 		Assert.Equal(new Vector3(0, -2, 0), Arrows().Single().position);
 		Host.Run(0.4f);
 		Assert.NotNull(Enemy(c));
-		Assert.NotNull(Enemy(x));
+		Assert.Equal(new Vector3(7, 1, 0), Enemy(x).position);
 		Object.Destroy(Enemy(c).gameObject);
 		Host.Run(2);
 		Assert.Null(Enemy(d));

@@ -64,10 +64,10 @@ public class J15_TargetTests : WorldTest
 	}
 
 	[Fact]
-	public void J15_GoToTargetTurnsAtMostItsRateKeepingSpeed_FindsItsTargetByName_MarkerPlacedRelative()
+	public void J15_GoToTargetTurnsAtMostItsRateKeepingSpeed_FindsItsTargetByName_MarkerPlacedRelative_UnstuckBeforeStartFollows()
 	{
 		Rigidbody2D body = null;
-		Transform far = null, boss = null;
+		Transform far = null, boss = null, bossMarkers = null;
 		EnemyTarget target = null;
 		Host.Build(() => {
 			new GameObject("EnemiesTargetsAccumulator_World");
@@ -79,6 +79,8 @@ public class J15_TargetTests : WorldTest
 			go.targetName = "Far";
 			boss = new GameObject("Boss").transform;
 			boss.position = new Vector3(-4, 0, 0);
+			bossMarkers = new GameObject("EnemiesTargetsAccumulator_Boss").transform;
+			bossMarkers.parent = boss;
 		});
 		Host.Run(0.5f);
 		Assert.Equal(5, body.velocity.magnitude, 3);
@@ -90,5 +92,8 @@ public class J15_TargetTests : WorldTest
 		Assert.Equal(new Vector3(-3, 1, 0), target.transform.position);
 		target.SetPosition(new Vector2(0, 2), false, true, false);
 		Assert.Equal(body.transform.position + new Vector3(0, 2, 0), target.transform.position);
+		target.UseStickToTarget(false);
+		Host.Frame();
+		Assert.Same(bossMarkers, target.transform.parent);
 	}
 }

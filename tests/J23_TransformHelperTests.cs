@@ -59,7 +59,7 @@ public class J23_TransformHelperTests : WorldTest
 		Assert.Empty(Host.errors);
 	}
 
-	// A body turns at its angular speed to its velocity; without one the measured velocity and offset set the angle, kept on stopping.
+	// A body turns at its angular speed to its velocity; without one, or not using it, the measured velocity and offset set the angle, kept on stopping.
 	[Fact]
 	public void RotateTowardsBodyAndMeasuredVelocity()
 	{
@@ -70,6 +70,10 @@ public class J23_TransformHelperTests : WorldTest
 			RotateTowards free = Add<RotateTowards>("Free", 0, 0);
 			free.gameObject.AddComponent<VelocityCalculator>();
 			free.angleOffset = 10;
+			RotateTowards own = Add<RotateTowards>("Own", 0, 0);
+			own.gameObject.AddComponent<Rigidbody2D>().velocity = new Vector2(-1, 0);
+			own.gameObject.AddComponent<VelocityCalculator>();
+			own.useSelfRigidbodyIfAvailable = false;
 		});
 		for (int i = 0; i < 6; i++) {
 			Get("Free").position += new Vector3(-0.1f, 0, 0);
@@ -78,9 +82,10 @@ public class J23_TransformHelperTests : WorldTest
 		Host.Run(0.4f);
 		Assert.Equal(45, Get("Body").eulerAngles.z, 2.0);
 		Assert.Equal(190, Get("Free").eulerAngles.z, 0.01);
+		Assert.Equal(180, Get("Own").eulerAngles.z, 0.01);
 	}
 
-	// StickToTarget moves to the target first, turns around it with it, and follows only the chosen axes.
+	// StickToTarget moves to the target first, turns around it with it, and follows only the chosen axes, also after a switch of target.
 	[Fact]
 	public void StickToTargetFirstMoveRotationAndAxes()
 	{
@@ -100,10 +105,18 @@ public class J23_TransformHelperTests : WorldTest
 		Get("Target").position = new Vector3(3, 1, 0);
 		Host.Frame();
 		Near(new Vector3(0, 0, 0), Get("Follower").position);
+		GameObject next = new GameObject("Next");
+		next.transform.position = new Vector3(10, 4, 0);
+		Get("Follower").GetComponent<StickToTarget>().SetTarget(next);
+		Host.Frame();
+		Near(new Vector3(0, 0, 0), Get("Follower").position);
+		next.transform.position = new Vector3(11, 9, 0);
+		Host.Frame();
+		Near(new Vector3(1, 0, 0), Get("Follower").position);
 	}
 
 	// Out of range RangedMovement sits on its circle toward the target; the edit-mode scaler runs in the editor's step only,
-	// the play one in play only, following the camera.
+	// the play one in play only, following the camera, back to 1:1 at z = 0.
 	[Fact]
 	public void RangedMovementEdgeAndScalersByMode()
 	{
@@ -116,6 +129,7 @@ public class J23_TransformHelperTests : WorldTest
 			r.movementRadius = 2;
 			Add<MaintainPixelPerfectScale_EditMode>("Edit", 0, 0, 10);
 			Add<MaintainPixelPerfectScale>("Play", 0, 0, 10);
+			Add<MaintainPixelPerfectScale>("UI", 0, 0, 10).gameObject.AddComponent<RectTransform>();
 		});
 		Host.EditModeStep();
 		Near(new Vector3(2, 2, 2), Get("Edit").localScale);
@@ -127,6 +141,13 @@ public class J23_TransformHelperTests : WorldTest
 		Near(new Vector3(2, 2, 2), Get("Edit").localScale);
 		Near(new Vector3(2, 2, 2), Get("Play").localScale);
 		Near(new Vector3(1.2f, 1.6f, 0), Get("Ranged").localPosition);
+		Near(new Vector3(1.5f, 1.5f, 1.5f), Get("UI").localScale);
+		Get("Edit").position = Get("Play").position = Get("UI").position = Vector3.zero;
+		Host.Frame();
+		Host.EditModeStep();
+		Near(Vector3.one, Get("Edit").localScale);
+		Near(Vector3.one, Get("Play").localScale);
+		Near(Vector3.one, Get("UI").localScale);
 	}
 
 	// Propel turns a body on its layer mask along its velocity when they meet; other layers keep their angle.
