@@ -59,6 +59,9 @@ public class ColorGradientTween : MonoBehaviour
 		{
 			launch = false;
 			tweening = true;
+			// A new launch replaces the running tween and its scheduled Stop.
+			colorTweener.Kill ();
+			CancelInvoke ("Stop");
 			colorTweener = DOTween.To (()=> gradientEvaluateNumber, x=> gradientEvaluateNumber = x, 1f, duration).SetLoops (loops, loopType).SetEase (easeType).OnStepComplete (Step).SetUpdate (ignoreTimeScale).SetDelay (delay);
 			// Negative loops means endless. Otherwise Stop is scheduled after (loops+1)*duration,
 			// for example 2 loops of 0.5 s stop at 1.5 s. This timer does not include the delay.
@@ -101,5 +104,10 @@ public class ColorGradientTween : MonoBehaviour
 		step++;
 		if (step == 1)
 			colorTweener.ChangeStartValue (0f, -1f);
+	}
+
+	void OnDestroy ()
+	{
+		colorTweener.Kill ();
 	}
 }

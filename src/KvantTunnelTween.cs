@@ -48,6 +48,11 @@ public class KvantTunnelTween : MonoBehaviour
 		{
 			launch = false;
 			tweening = true;
+			// A new launch replaces running tweens and starts again from the initial values.
+			offsetY_tweener.Kill ();
+			offsetX_tweener.Kill ();
+			current_offsetY = initial_offsetY;
+			current_offsetX = initial_offsetX;
 			offsetY_tweener = DOTween.To (()=> current_offsetY, x=> current_offsetY = x, target_offsetY, duration).SetLoops (loops, loopType).SetDelay (delay).SetEase (easeType).SetUpdate (ignoreTimeScale);
 			// Only the X tween calls Stop, so both tweens end together. With endless loops it
 			// never fires.
@@ -77,5 +82,11 @@ public class KvantTunnelTween : MonoBehaviour
 			selfKvantTunnel.noiseOffset = new Vector2 (initial_offsetX, selfKvantTunnel.noiseOffset.y);
 		}
 		tweening = false;
+	}
+
+	void OnDestroy ()
+	{
+		offsetY_tweener.Kill ();
+		offsetX_tweener.Kill ();
 	}
 }

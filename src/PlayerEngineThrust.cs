@@ -41,9 +41,10 @@ public class PlayerEngineThrust : MonoBehaviour
 
     public void Enable(bool withEnableSound = true, bool withIdleSound = true)
     {
-        // The state is read again from the accumulator. If it is still active, for example while a
-        // disable tween waits for DisableAccumulator, nothing replays and only the flag is set.
-        thrustEnabled = accumulator.activeInHierarchy;
+        // A disable still waiting for DisableAccumulator is cancelled and, as its flag is off, the
+        // flames, shake and sounds play again; while thrust is on, only the flag is set.
+        CancelInvoke("DisableAccumulator");
+        thrustEnabled = thrustEnabled && accumulator.activeInHierarchy;
         if(thrustEnabled == false)
         {
             accumulator.SetActive(true);
@@ -101,7 +102,7 @@ public class PlayerEngineThrust : MonoBehaviour
             {
                 MasterAudio.PlaySoundAndForget(engineDisable_soundGroup.name);
 
-                if(engineIdle_soundGroup)
+                if(engineIdle_soundGroup && engineIdle_SoundState != null)
                 {
                     // Any running fade is killed first so two tweens don't fight over the volume.
                     endineIdleSoundFade_tweener.Kill();
@@ -142,6 +143,7 @@ public class PlayerEngineThrust : MonoBehaviour
             if(engineIdle_SoundState !=null)
             {
                 engineIdle_SoundState.ActingVariation.VarAudio.DOTogglePause();
+                engineIdle_SoundState.ActingVariation.VarAudio.UnPause();
             }
             else
             {

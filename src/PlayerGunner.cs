@@ -169,8 +169,8 @@ public class PlayerGunner : MonoBehaviour
 		player_GO = GameObject.Find ("Aircraft");
 		if (player_GO)
 		{
-			// player_movementModule stays null when no "Aircraft" object exists, and the timed
-			// firing path calls it without a check.
+			// player_movementModule stays null when no "Aircraft" object exists; the timed firing
+			// path then leaves the movement speed alone.
 			player_movementModule = player_GO.GetComponent<MovementModule>();
 		}
 		 
@@ -286,9 +286,12 @@ public class PlayerGunner : MonoBehaviour
 					}
 
 					// MovementModule
-					player_movementModule.SwitchToShootingON();
-					CancelInvoke("SwitchMovementModuleSpeed");
-					Invoke("SwitchMovementModuleSpeed", switchMovementModuleSpeed_delay);
+					if (player_movementModule)
+					{
+						player_movementModule.SwitchToShootingON();
+						CancelInvoke("SwitchMovementModuleSpeed");
+						Invoke("SwitchMovementModuleSpeed", switchMovementModuleSpeed_delay);
+					}
 					hasShotBullet = true;
 				}
 				ejectorSlots[i].Update();

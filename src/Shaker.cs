@@ -59,9 +59,9 @@ public class Shaker : MonoBehaviour {
 	}
 
 	public void ShakeOrder(float requestedIntensity, float requestedShakeTime = 1){
-        // A weaker request than the current shake is ignored, so a running strong shake is never
-        // downgraded.
-        if (requestedIntensity >= intensity) {
+        // A weaker request than the running shake is ignored, so a running strong shake is never
+        // downgraded; an idle shaker takes any request.
+        if (requestedIntensity >= intensity || !shake) {
             if (!shake) {
                 initialPos = transform.localPosition;
             }

@@ -69,7 +69,8 @@ public class SoundBasedOnVelocity : MonoBehaviour
 
 	void LateUpdate ()
 	{		
-		if (updateSpeed) {
+		// A frame with no time passed (time scale 0) keeps the last speed.
+		if (updateSpeed && Time.deltaTime > 0) {
 			// Get Speed
 			speed = ((lastPosition - transform.position).magnitude / Time.deltaTime);
 		}

@@ -187,6 +187,18 @@ public class J07_ShootingTests : WorldTest
 		Assert.InRange(aircraft.position.x - x, 2.1f, 2.4f);
 	}
 
+	[Fact]
+	public void WithoutAnAircraftTheTimedStreamStillFires()
+	{
+		PlayerGunner g = Scene(1, 20);
+		g.transform.parent.name = "Ship";
+		PlayerGunner loose = Object.Instantiate(g.gameObject).GetComponent<PlayerGunner>();
+		Host.Press(KeyCode.Space);
+		Host.Run(0.5f);
+		Assert.InRange(loose.heatSystem.GetHeat(), 9, 12);
+		Assert.Empty(Host.errors);
+	}
+
 	static void Tap()
 	{
 		Host.Press(KeyCode.Space);

@@ -60,6 +60,26 @@ public class J19_SoundTests : WorldTest
 		Assert.Equal(0, idle.pitch);
 		Assert.True(idle.paused);
 		Assert.Empty(Host.errors);
+		// The paused idle sound resumes; an Enable before the flames are hidden brings flames and shake back.
+		e.PlayEngineIdleSound();
+		Assert.True(idle.isPlaying);
+		e.Enable();
+		Host.Run(0.25f);
+		e.Disable();
+		Host.Run(0.1f);
+		e.Enable();
+		Host.Run(0.25f);
+		Assert.True(e.accumulator.activeSelf);
+		Assert.Equal(new Vector3(1, 1, 0), e.tweenedObjects_1[0].transform.localScale);
+		Assert.NotEqual(Vector3.zero, e.camerasShaker.transform.localPosition);
+		// Without an enable sound group no idle sound starts, and Disable does without it.
+		PlayerEngineThrust bare = new GameObject("Bare").AddComponent<PlayerEngineThrust>();
+		bare.accumulator = new GameObject("BareFlames");
+		bare.camerasShaker = e.camerasShaker;
+		bare.engineIdle_soundGroup = idle.gameObject;
+		bare.engineDisable_soundGroup = off.gameObject;
+		bare.Enable();
+		bare.Disable();
 	}
 
 	[Fact]

@@ -61,6 +61,11 @@ public class J21_TweenedLooksTests : WorldTest
 		target.transform.position = new Vector3(3, 0, 0);
 		Host.Run(1);
 		Assert.Equal(new Vector3(3, 0, 0), mover.transform.position);
+		// A relaunch replaces the endless tunnel tweens and waits at the initial values for its delay.
+		tunnel.delay = 0.5f;
+		tunnel.Launch();
+		Host.Run(0.4f);
+		Assert.Equal(0f, kvant.offset);
 		Assert.Empty(Host.errors);
 	}
 
@@ -92,7 +97,7 @@ public class J21_TweenedLooksTests : WorldTest
 		Assert.Equal(Color.red, sprite.color);
 	}
 
-	// A finite tunnel tween returns to its initial values; a fade waits for its delay, and a new fade kills the old one.
+	// A finite tunnel tween returns to its initial values and runs again when relaunched; a fade waits for its delay, and a new fade kills the old one.
 	[Fact]
 	public void TunnelReturnsAndFadesReplaceEachOther()
 	{
@@ -122,5 +127,9 @@ public class J21_TweenedLooksTests : WorldTest
 		Host.Run(0.4f);
 		Assert.Equal(1, sprite.color.a, 0.001);
 		Assert.Equal(0.2f, tunnel.GetComponent<Kvant.Tunnel>().offset);
+		// Launched again, it runs from the initial values once more.
+		tunnel.Launch();
+		Host.Run(0.5f);
+		Assert.InRange(tunnel.GetComponent<Kvant.Tunnel>().offset, 0.3f, 0.95f);
 	}
 }
