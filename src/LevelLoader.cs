@@ -345,7 +345,9 @@ public class LevelLoader : MonoBehaviour
 					canvas = CanvasGameObject.GetComponent<Canvas>();
 				}
 
-				globalHighScoreManager.GetHighScoreFromPlayerPrefs();
+				if (globalHighScoreManager) {
+					globalHighScoreManager.GetHighScoreFromPlayerPrefs();
+				}
 			}
 
 			// A destroyed Unity object compares equal to null. The playerDestroyed flag makes sure

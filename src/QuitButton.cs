@@ -61,8 +61,8 @@ public class QuitButton : MonoBehaviour
         {
             levelLoader = level_Loader.GetComponent<LevelLoader>();
         }
-        // Where Hide and Quit move the button back to: its y when the scene starts.
-        hideTween_position = transform.position.y;
+        // Where Hide and Quit move the button back to: its local y when the scene starts.
+        hideTween_position = transform.localPosition.y;
         scorePointsAccumulator = GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>();
     }
 
@@ -183,7 +183,7 @@ public class QuitButton : MonoBehaviour
 
 
         pauseGame.HideBars();
-        levelLoader.ResetGameToMainMenu();
+        if (levelLoader) levelLoader.ResetGameToMainMenu();
         scorePointsAccumulator.RegisterHighScore();
     }
 }

@@ -301,6 +301,14 @@ public class RandomObjectsSpawner : MonoBehaviour
         {
             if (usePool)
             {
+                // A slot taken by an earlier spawn in this frame is swapped for a free one, if any.
+                for (int i = 0; i < poolSize && pool[availablePoolIndex].activeInHierarchy; i++)
+                {
+                    if (pool[i].activeInHierarchy == false)
+                    {
+                        availablePoolIndex = i;
+                    }
+                }
                 pool[availablePoolIndex].SetActive(true);
                 pool[availablePoolIndex].transform.position = newPos;
 

@@ -11,7 +11,7 @@ using System.Collections.Generic;
 public class RandomPlacer : MonoBehaviour
 {
     public List<GameObject> instancePrefabs = new List<GameObject>();
-    List<GameObject> generatedInstances = new List<GameObject>();
+    [SerializeField, HideInInspector] List<GameObject> generatedInstances = new List<GameObject>();
     public int instancesNumber;
 
     public bool createAndPosition;
@@ -195,12 +195,12 @@ public class RandomPlacer : MonoBehaviour
     }
 
     /// <summary>
-    /// This walks the first instancesNumber generated instances, so it fails if instancesNumber has
-    /// grown since the last generation.
+    /// This walks the generated instances, which are saved with the scene, so it also works after a
+    /// reload or after instancesNumber has changed since the last generation.
     /// </summary>
     void SetSortingOrder()
     {
-        for (int i = 0; i < instancesNumber; i++)
+        for (int i = 0; i < generatedInstances.Count; i++)
         {
             SpriteRenderer sr = generatedInstances[i].GetComponent<SpriteRenderer>();
             // Nearer objects (more negative z) get a higher order; z ≤ 0 goes to the foreground
@@ -221,7 +221,7 @@ public class RandomPlacer : MonoBehaviour
 
     void SetColors()
     {
-        for (int i = 0; i < instancesNumber; i++)
+        for (int i = 0; i < generatedInstances.Count; i++)
         {
             if (pickRandomColor)
             {

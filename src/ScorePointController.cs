@@ -70,9 +70,12 @@ public class ScorePointController : MonoBehaviour {
             // one point.
             if(distance <= nearPlayerDistance) {
                 if (scorePointsAccumulator == null) {
-                    // Retries the lookup in case "ScoreSucker" appeared after Start; if it is
-                    // absent this line throws.
-                    scorePointsAccumulator = GameObject.Find("ScoreSucker").GetComponent<ScorePointsAccumulator>();
+                    // Retries the lookup in case "ScoreSucker" appeared after Start; while it is
+                    // absent the point waits.
+                    GameObject scoreSucker = GameObject.Find("ScoreSucker");
+                    if(scoreSucker) {
+                        scorePointsAccumulator = scoreSucker.GetComponent<ScorePointsAccumulator>();
+                    }
                 }
                 
                 if (scorePointsAccumulator != null) {

@@ -384,6 +384,9 @@ public class ScorePointsAccumulator : MonoBehaviour
         }
         RegisterHighScore();
 
+        // The pending appear/disappear steps would hide the final score.
+        CancelInvoke("TextChanged_FinishAppearing");
+        CancelInvoke("TextChanged_Disappear");
         if (textChanged_scaleTween != null)
         {
             textChanged_scaleTween.Kill();

@@ -146,7 +146,7 @@ public class ScorePointsEmitter : MonoBehaviour
 	/// </summary>
 	private void SwitchToMultiplier_x2()
 	{
-		if (!preventSwitchingToNextMultiplier)
+		if (!preventSwitchingToNextMultiplier && multiplier == 3)
 		{
 			multiplier = 2;
 
@@ -167,6 +167,7 @@ public class ScorePointsEmitter : MonoBehaviour
 			multiplierCircle_x2.transform.DOScale (multiplierCircleTween_oldMultiplier_scaleDestination, multiplierCircleTween_duration).SetEase (multiplierCircleTween_easeType);
 			multiplierCircle_x1.transform.DOScale (1, multiplierCircleTween_duration).SetEase (multiplierCircleTween_easeType);
 
+			multiplierCircle_x3.DOFade (0, multiplierCircleTween_duration).SetEase (multiplierCircleTween_easeType);
 			multiplierCircle_x2.DOFade (0, multiplierCircleTween_duration).SetEase (multiplierCircleTween_easeType);
 			multiplierCircle_x1.DOFade (1, multiplierCircleTween_duration).SetEase (multiplierCircleTween_easeType);
 		}

@@ -133,11 +133,13 @@ public class J04_PauseTests : WorldTest
 	public void J04_EscapePausesAndResumes()
 	{
 		PauseGame p = LevelOnly();
+		Transform quit = p.quitButton.transform, canvas = new GameObject("QuitCanvas").transform;
+		quit.parent = canvas;
+		canvas.position = new Vector3(0, 2, 0);
 		Host.Frame();
 		p.musicManager.PlayMusic("Level");
 		AudioSource music = GameObject.Find("BGM").GetComponent<AudioSource>();
 		GameObject aircraft = GameObject.Find("Aircraft"), gunners = aircraft.transform.GetChild(0).gameObject;
-		Transform quit = p.quitButton.transform;
 		Camera cam = GameObject.Find("UI Camera").GetComponent<Camera>();
 
 		Key(KeyCode.Escape);

@@ -119,12 +119,13 @@ public class J12_ScoreTests : WorldTest
 	public void MultiplierStepsDownAndPointsCarryIt()
 	{
 		ScorePointsAccumulator acc = null;
-		ScorePointsEmitter held = null, late = null;
+		ScorePointsEmitter held = null, late = null, jumped = null;
 		EnemyDestroyer chain = null;
 		Host.Build(() => {
 			acc = Scene();
 			held = Emitter(null, 1);
 			late = Emitter(null, 2);
+			jumped = Emitter(null, 1);
 			chain = Enemy(3);
 			chain.useMiniExplosionsForStandardDestroy = true;
 			chain.miniExplosionsNumber = 0;
@@ -133,9 +134,12 @@ public class J12_ScoreTests : WorldTest
 		});
 		Host.Frame();
 		Assert.Equal(3, late.GetMultiplier());
+		jumped.SwitchToMultiplier(1);
 		chain.DestroySelfWithMiniExplosions(false, false, false, false, false, false);
 		Host.Run(1.1f);
 		Assert.Equal(2, late.GetMultiplier());
+		Assert.Equal(1, jumped.GetMultiplier());
+		Assert.True(jumped.multiplierCircle_x3.color.a == 0 && jumped.multiplierCircle_x2.color.a == 0);
 		held.EmitScore();
 		Host.Run(1);
 		Assert.Equal(1, late.GetMultiplier());
@@ -149,6 +153,40 @@ public class J12_ScoreTests : WorldTest
 		Assert.True(Active(chain.scorePointsEmitter, "t3"));
 		Assert.Equal("9", chain.scorePointsEmitter.multiplierCircle_x3_textMesh.text);
 		Assert.Empty(Host.errors);
+	}
+
+	// The game ends while the text is still appearing after the last point: the final score stays up.
+	[Fact]
+	public void FinalScoreRightAfterAPointIsNotHiddenByTheHoldTimer()
+	{
+		ScorePointsAccumulator acc = null;
+		Host.Build(() => acc = Scene());
+		Host.Frame();
+		acc.IncrementScore(null);
+		Host.Run(0.1f);
+		acc.ShowFinalScore();
+		Host.Run(2);
+		Assert.Equal(Vector3.one, acc.scorePoints_text.rectTransform.localScale);
+		Assert.Equal(Color.white, acc.scorePoints_text.color);
+		Assert.Empty(Host.errors);
+	}
+
+	// A point reaches the aircraft before any ScoreSucker exists: it waits, and counts once one appears.
+	[Fact]
+	public void APointWithoutAScoreSuckerWaitsForOne()
+	{
+		Host.Build(() => {
+			new GameObject("Aircraft");
+			ScorePointController point = Add<ScorePointController>("Point");
+			point.nearPlayerDistance = 1;
+			Add<SpriteRenderer>("ScorePoint_VisualRepresentation", point.transform);
+		});
+		Host.Run(0.1f);
+		Assert.Empty(Host.errors);
+		ScorePointsAccumulator acc = null;
+		Host.Build(() => acc = Scene());
+		Host.Frame();
+		Assert.Equal("3", acc.scorePoints_text.text);
 	}
 
 	[Fact]

@@ -81,6 +81,32 @@ public class J24_BackgroundTests : WorldTest
 		}
 	}
 
+	// The scene is saved and opened again (Unity rebuilds the placer from what it serialized), the count is raised, then only the sort and colour flags are ticked.
+	[Fact]
+	public void PlacerSortsAndRecoloursItsPropsAfterAReloadAndARaisedCount()
+	{
+		RandomPlacer placer = null;
+		Host.Build(() => {
+			placer = Add<RandomPlacer>("Props");
+			placer.instancePrefabs.Add(Prefab("Rock", 10));
+			placer.instancesNumber = 3;
+			placer.requestedColorDistance = 20;
+			placer.gradient = Fade();
+		});
+		Host.EditModeStep();
+		placer.createAndPosition = true;
+		Host.EditModeStep();
+		RandomPlacer reloaded = Object.Instantiate(placer);
+		Host.EditModeStep();
+		reloaded.instancesNumber = 5;
+		reloaded.setSortingOrder = reloaded.setColors = true;
+		Host.EditModeStep();
+		SpriteRenderer[] props = reloaded.GetComponentsInChildren<SpriteRenderer>();
+		Assert.Equal(3, props.Length);
+		Assert.All(props, sr => Assert.True(sr.sortingOrder == -10 && sr.color.r == 0.5f));
+		Assert.Empty(Host.errors);
+	}
+
 	[Fact]
 	public void TextureScrollsWithTheReferenceAndASpriteIsPicked()
 	{
