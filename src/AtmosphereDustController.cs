@@ -28,7 +28,7 @@ public class AtmosphereDustController : MonoBehaviour {
     void Start () {
 	    for (int i=0; i<dustAmount; i++) {
             // The prefab must carry a DustInstanceController.
-            dustInstances.Add(((GameObject)Instantiate(dustPrefab)).GetComponent<DustInstanceController>());
+            dustInstances.Add(Instantiate(dustPrefab).GetComponent<DustInstanceController>());
             dustInstances[i].referenceVelocityGO = referenceVelocityGO;
             dustInstances[i].dustController = this;
             dustInstances[i].transform.parent = dustAccumulator.transform;

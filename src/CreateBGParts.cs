@@ -64,7 +64,7 @@ public class CreateBGParts : MonoBehaviour
 		{
 			for (int j = 0; j < requestedPartsY; j ++)
 			{
-				BGPart = Instantiate (BGPartPrefab) as GameObject;
+				BGPart = Instantiate (BGPartPrefab);
 				
 				BGPart.transform.parent = accumulator.transform;
 				

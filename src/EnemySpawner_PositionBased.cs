@@ -56,7 +56,7 @@ public class EnemySpawner_PositionBased : MonoBehaviour
 
         if (setPositionToPositioner)
         {
-            enemy_GO = Instantiate(enemy_prefab, spawnPosition, enemy_prefab.transform.rotation) as GameObject;
+            enemy_GO = Instantiate(enemy_prefab, spawnPosition, enemy_prefab.transform.rotation);
         }
         else
         {

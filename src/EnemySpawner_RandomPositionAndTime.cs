@@ -53,7 +53,7 @@ public class EnemySpawner_RandomPositionAndTime : MonoBehaviour
         GameObject randomEnemyPrefab = enemy_prefabs[Random.Range(0, enemy_prefabs.Count)];
 
         Vector2 spawnPosition = new Vector2(transform.position.x, transform.position.y) + new Vector2(Random.Range(spawnPosition_x_offsetMin, spawnPosition_x_offsetMax), Random.Range(spawnPosition_y_offsetMin, spawnPosition_y_offsetMax));
-        spawnedEnemy_GO = Instantiate(randomEnemyPrefab, spawnPosition, randomEnemyPrefab.transform.rotation) as GameObject;
+        spawnedEnemy_GO = Instantiate(randomEnemyPrefab, spawnPosition, randomEnemyPrefab.transform.rotation);
         spawnedEnemy_GO.transform.parent = this.transform;
 
         // Each spawn schedules the next one, which keeps the loop alive.

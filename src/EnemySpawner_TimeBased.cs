@@ -116,7 +116,7 @@ public class EnemySpawner_TimeBased : MonoBehaviour
         }
         else
         {
-            spawnedEnemy_GO = Instantiate(enemy_prefab, transform.TransformPoint(localSpawnPosition), enemy_prefab.transform.rotation) as GameObject;
+            spawnedEnemy_GO = Instantiate(enemy_prefab, transform.TransformPoint(localSpawnPosition), enemy_prefab.transform.rotation);
             spawnedEnemy_GO.transform.parent = this.transform;
         }
 

@@ -87,10 +87,10 @@ public class PlayerCollisionSystem : MonoBehaviour
 			// the hit.
 			Vector2 hitVector = transform.position - hitter.transform.position;
 			float slashAngle = HelperFunctions.GetAngle (hitVector);
-			temporaryObjectsCreator.Create (referencer.slash, (Vector2)transform.position, slashAngle, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
-			temporaryObjectsCreator.Create (shockwavePrefab, (Vector2)transform.position, 0f, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+			temporaryObjectsCreator.Create (referencer.slash, transform.position, slashAngle, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+			temporaryObjectsCreator.Create (shockwavePrefab, transform.position, 0f, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 			if (shockwaveStrength != 0)
-				rippleEffect.EmitRipple ((Vector2)transform.position);
+				rippleEffect.EmitRipple (transform.position);
 			// The death branch runs before invincibility is enabled. Freezing time and disabling
 			// pause keep the fatal moment from being paused out.
 			if (playerHealthSystem.health <= 0)

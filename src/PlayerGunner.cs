@@ -409,7 +409,7 @@ public class PlayerGunner : MonoBehaviour
 		float radAngle = HelperFunctions.DegToRad(propulsionAngle);
 
 		// Bullet & Missile, Instantiating
-		GameObject new_projectile = Instantiate ( ejectorSlot.projectile ) as GameObject;
+		GameObject new_projectile = Instantiate ( ejectorSlot.projectile );
 
 		// A. If the GO had a "Gameobject" controller script
 		BulletController bulletController = new_projectile.GetComponent<BulletController>();     // Check if it's a bullet
@@ -596,7 +596,7 @@ public class PlayerGunner : MonoBehaviour
 		for (int i = 0; i < ejectorSlots.Count; i++)
 		{
 			// Indexes with i, so this assumes fireBursts was empty when called.
-			fireBursts.Add (Instantiate(fireBurst_prefab) as GameObject);
+			fireBursts.Add (Instantiate(fireBurst_prefab));
 			fireBursts[i].transform.parent = effects_Source_4.transform;
 
 			float requestedSpawnAngle = HelperFunctions.DegToRad( HelperFunctions.UnifyAngle(ejectorSlots[i].spawnAngle + targetRigidbody.rotation));

@@ -180,15 +180,15 @@ public class ProjectileCollisionSystem : MonoBehaviour
 				{
 					// Each fatal impact is scaled by the enemy's own fatalImpact_scale, so bigger
 					// enemies get bigger death effects.
-					GameObject newFatalImpact = temporaryObjectsCreator.Create (fatalImpacts [i], (Vector2)transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+					GameObject newFatalImpact = temporaryObjectsCreator.Create (fatalImpacts [i], transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 					newFatalImpact.transform.localScale = new Vector3 (enemyCollisionSystem.fatalImpact_scale, enemyCollisionSystem.fatalImpact_scale, 1f);
 				}
 			}
 			else 
 			{
-				temporaryObjectsCreator.Create (referencer.bulletImpact_1, (Vector2)transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+				temporaryObjectsCreator.Create (referencer.bulletImpact_1, transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 			}
-			temporaryObjectsCreator.Create (referencer.bulletSpark_1, (Vector2)transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 180f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+			temporaryObjectsCreator.Create (referencer.bulletSpark_1, transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 180f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 			// Only enemies with resistance below 1 get shake, knockback and sound. Knockback
 			// follows the projectile's direction of travel, scaled by pushForce.
 			if (resistance < 1)
@@ -215,8 +215,8 @@ public class ProjectileCollisionSystem : MonoBehaviour
 		PlayerCollisionSystem playerCollisionSystem = returnedCollider.GetComponent<PlayerCollisionSystem> ();
 		// Player hits pass no sound group, so only impactSoundGroupName plays here.
 		playerCollisionSystem.Hit (bulletController.GetPower (), gameObject);
-		temporaryObjectsCreator.Create (referencer.bulletImpact_1, (Vector2)transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
-		temporaryObjectsCreator.Create (referencer.bulletSpark_1, (Vector2)transform.position, transform.eulerAngles.z, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+		temporaryObjectsCreator.Create (referencer.bulletImpact_1, transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+		temporaryObjectsCreator.Create (referencer.bulletSpark_1, transform.position, transform.eulerAngles.z, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 		camerasShaker.ShakeOrder (.5f, .25f);
 		MasterAudio.PlaySoundAndForget (impactSoundGroupName);
 		if (onCollisionEvent != null)
@@ -229,8 +229,8 @@ public class ProjectileCollisionSystem : MonoBehaviour
 
 	void CollideWithAdditionalKiller (Collider2D returnedCollider)
 	{
-		temporaryObjectsCreator.Create (referencer.bulletImpact_1, (Vector2)transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
-		temporaryObjectsCreator.Create (referencer.bulletSpark_1, (Vector2)transform.position, transform.eulerAngles.z, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+		temporaryObjectsCreator.Create (referencer.bulletImpact_1, transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+		temporaryObjectsCreator.Create (referencer.bulletSpark_1, transform.position, transform.eulerAngles.z, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 		if (onCollisionEvent != null)
 			onCollisionEvent.Invoke ();
 		if (destroyOnCollision)
@@ -241,8 +241,8 @@ public class ProjectileCollisionSystem : MonoBehaviour
 
 	void CollideWithAdditionalKillable (Collider2D returnedCollider)
 	{
-		temporaryObjectsCreator.Create (referencer.bulletImpact_1, (Vector2)transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
-		temporaryObjectsCreator.Create (referencer.bulletSpark_1, (Vector2)returnedCollider.transform.position, returnedCollider.transform.eulerAngles.z, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+		temporaryObjectsCreator.Create (referencer.bulletImpact_1, transform.position, HelperFunctions.UnifyAngle (transform.eulerAngles.z - 90f), TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
+		temporaryObjectsCreator.Create (referencer.bulletSpark_1, returnedCollider.transform.position, returnedCollider.transform.eulerAngles.z, TemporaryObjectsCreator.DestructionMethod.EternalTime, 0f);
 
 		if (onCollisionEvent != null)
 			onCollisionEvent.Invoke ();

@@ -20,7 +20,7 @@ public class RadarSystem : MonoBehaviour
 	/// </summary>
 	public void AddArrow (GameObject target)
 	{
-		arrow = (GameObject) Instantiate (arrow_prefab);
+		arrow = Instantiate (arrow_prefab);
 		arrow.transform.parent = arrows_accumulator.transform;
 
 		// Position

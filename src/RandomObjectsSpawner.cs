@@ -91,7 +91,7 @@ public class RandomObjectsSpawner : MonoBehaviour
             {
                 // A poolSize of 0 still creates one pooled object from the first prefab. The
                 // renderer loop below then adds nothing, so sorting-layer changes never reach it.
-                pool.Add((GameObject)Instantiate(prefabs[0]));
+                pool.Add(Instantiate(prefabs[0]));
                 pool[0].SetActive(false);
 
                 pool[0].transform.parent = transform;
@@ -102,7 +102,7 @@ public class RandomObjectsSpawner : MonoBehaviour
                 // Prefabs are drawn at random for each slot, so prefabs must not be empty.
                 for (int i = 0; i < poolSize; i++)
                 {
-                    pool.Add((GameObject)Instantiate(prefabs[Random.Range(0, prefabs.Count)]));
+                    pool.Add(Instantiate(prefabs[Random.Range(0, prefabs.Count)]));
                     pool[i].SetActive(false);
 
                     pool[i].transform.parent = transform;
@@ -320,7 +320,7 @@ public class RandomObjectsSpawner : MonoBehaviour
 
             else
             {
-                spawnedGOs.Add((GameObject)Instantiate(prefabs[Random.Range(0, prefabs.Count)]));
+                spawnedGOs.Add(Instantiate(prefabs[Random.Range(0, prefabs.Count)]));
                 spawnedGOs[spawnedGOs.Count-1].transform.parent = transform;
                 spawnedGOs[spawnedGOs.Count - 1].transform.position = newPos;
                 if (assignRandomRotation)

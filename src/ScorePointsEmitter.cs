@@ -264,13 +264,13 @@ public class ScorePointsEmitter : MonoBehaviour
 	private void InstantiateScorePoint()
 	{
 		if (multiplier == 3)
-			scorePointsGOs.Add (Instantiate (scorePoint_x3_prefab) as GameObject); // static method
+			scorePointsGOs.Add (Instantiate (scorePoint_x3_prefab)); // static method
 		
 		if (multiplier == 2)
-			scorePointsGOs.Add (Instantiate (scorePoint_x2_prefab) as GameObject); // static method
+			scorePointsGOs.Add (Instantiate (scorePoint_x2_prefab)); // static method
 		
 		if (multiplier == 1)
-			scorePointsGOs.Add (Instantiate (scorePoint_x1_prefab) as GameObject); // static method
+			scorePointsGOs.Add (Instantiate (scorePoint_x1_prefab)); // static method
 
 		scorePointsGOs [scorePointsGOs.Count - 1].transform.parent = scorePointsAccumulator.transform; // Make it child, of the accumulator, so level gets tidy!
 		scorePointsGOs [scorePointsGOs.Count - 1].transform.position = transform.position; // Start its trajectory, from the position of the Emitter!

@@ -37,7 +37,7 @@ public class ShieldSpawner : MonoBehaviour
 		// Checked again because the shield may have been re-enabled during the random delay.
 		if (playerShield.shieldActivated == false) {
 			// Create Object
-			GameObject go = (GameObject) Instantiate (shieldProvider_prefab);
+			GameObject go = Instantiate (shieldProvider_prefab);
 
 			// Set Parent
 			go.transform.parent = transform;

@@ -14,7 +14,7 @@ public class TemporaryObjectsCreator : MonoBehaviour
 
 	public GameObject Create (GameObject prefab, Vector2 position, float angle, DestructionMethod destructionMethod, float time, int minSortingOrder = -1, int maxSortingOrder = -1)
 	{
-		return Create (prefab, (Vector3)position, angle, transform, destructionMethod, time, minSortingOrder, maxSortingOrder);
+		return Create (prefab, position, angle, transform, destructionMethod, time, minSortingOrder, maxSortingOrder);
 	}
 
 	public GameObject Create (GameObject prefab, Vector3 position, float angle, Vector3 scale, Transform parent, DestructionMethod destructionMethod, float time, int minSortingOrder, int maxSortingOrder)
@@ -30,7 +30,7 @@ public class TemporaryObjectsCreator : MonoBehaviour
 	/// </summary>
 	public GameObject Create (GameObject prefab, Vector3 position, float angle, Transform parent, DestructionMethod destructionMethod, float time, int minSortingOrder, int maxSortingOrder)
 	{
-		GameObject instance = Instantiate (prefab, position, Quaternion.Euler (0f, 0f, angle)) as GameObject;
+		GameObject instance = Instantiate (prefab, position, Quaternion.Euler (0f, 0f, angle));
 		instance.transform.parent = parent ? parent : transform;
 
 		if (minSortingOrder != -1 && maxSortingOrder != -1)
