@@ -116,7 +116,6 @@ public class EnemyCollisionSystem : MonoBehaviour
 				// after the last hit.
 				CancelInvoke ("SetIsFlashingToFalse");
 				Invoke ("SetIsFlashingToFalse", flashDuration);
-				isFlashing = true;
 			}
 		}
 	}

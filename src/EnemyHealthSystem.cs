@@ -37,7 +37,7 @@ public class EnemyHealthSystem : MonoBehaviour
         if(damageOutline_GO)
         {
             // The outline is one shared scene object, so any enemy's hit flashes the same outline.
-            damageOutline = damageOutline_GO.transform.GetChild(0).GetComponent<SpriteRenderer>(); ;
+            damageOutline = damageOutline_GO.transform.GetChild(0).GetComponent<SpriteRenderer>();
         }
     }
 

@@ -188,8 +188,7 @@ public class HeatSystem : MonoBehaviour
             Color fullColor = colorHeatGradient.Evaluate(heatColorFactor);
             // The sprite's own alpha is kept so other fades on it survive.
             selfSpriteRenderer.color = new Color(fullColor.r,fullColor.g,fullColor.b,selfSpriteRenderer.color.a);
-            Color heatOverlayColor = heatOverlay_gradient.Evaluate(heatColorFactor);
-            heatOverlay_SP.color = heatOverlayColor;
+            heatOverlay_SP.color = heatOverlay_gradient.Evaluate(heatColorFactor);
         }
     }
 

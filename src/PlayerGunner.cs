@@ -469,12 +469,10 @@ public class PlayerGunner : MonoBehaviour
 										   Mathf.Cos(HelperFunctions.DegToRad(propulsionAngle)) * instanceProjectileIdentifier.speed, 
 					                       Mathf.Sin(HelperFunctions.DegToRad(propulsionAngle)) * instanceProjectileIdentifier.speed
 										   );
-			Vector2 towardsPropulsion = velocity;
-			
 			// Send properties to the BulletController
 			bulletController.SetPower ( instanceProjectileIdentifier.power );
-			bulletController.SetSpeed ( towardsPropulsion.magnitude );
-			bulletController.SetPropulsionAngle ( HelperFunctions.RadToDeg( Mathf.Atan2(towardsPropulsion.y, towardsPropulsion.x) ) );
+			bulletController.SetSpeed ( velocity.magnitude );
+			bulletController.SetPropulsionAngle ( HelperFunctions.RadToDeg( Mathf.Atan2(velocity.y, velocity.x) ) );
 			bulletController.SetSender ( gameObject );
 			bulletController.SetLifeSpan (instanceProjectileIdentifier.lifeSpan);
 			// Adds a random spread of plus or minus imprecision degrees after the base angle is
@@ -674,8 +672,7 @@ public class PlayerGunner : MonoBehaviour
 	/// </summary>
 	public bool BeganShooting(ShootState shootState = ShootState.RequestingShoot)
 	{
-		bool result = false;
-		result = Input.GetKeyDown(keyboardFireKey);
+		bool result = Input.GetKeyDown(keyboardFireKey);
 
 		if (shootState == ShootState.IsCurrentlyShooting)
 		{
@@ -694,8 +691,7 @@ public class PlayerGunner : MonoBehaviour
 
 	public bool IsShooting(ShootState shootState = ShootState.RequestingShoot)
 	{
-		bool result = false;
-		result = Input.GetKeyDown(keyboardFireKey) || Input.GetKey(keyboardFireKey);
+		bool result = Input.GetKeyDown(keyboardFireKey) || Input.GetKey(keyboardFireKey);
 		
 		if (shootState == ShootState.IsCurrentlyShooting)
 		{
@@ -717,8 +713,7 @@ public class PlayerGunner : MonoBehaviour
 	/// </summary>
 	public bool EndedShooting(ShootState shootState = ShootState.RequestingShoot)
 	{
-		bool result = false;
-		result = Input.GetKeyUp(keyboardFireKey);
+		bool result = Input.GetKeyUp(keyboardFireKey);
 		
 		if (shootState == ShootState.IsCurrentlyShooting)
 		{

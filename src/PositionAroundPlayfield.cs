@@ -30,7 +30,6 @@ public class PositionAroundPlayfield : MonoBehaviour
 
         // When min and max are equal the offset is fixed; otherwise a random angle is taken from
         // that range.
-        Vector3 distance = HelperFunctions.GetVector(HelperFunctions.UnifyAngle(refAngle + Random.Range(angleOffset_min, angleOffset_max))) * radius;
-        transform.position = distance;
+        transform.position = HelperFunctions.GetVector(HelperFunctions.UnifyAngle(refAngle + Random.Range(angleOffset_min, angleOffset_max))) * radius;
     }
 }

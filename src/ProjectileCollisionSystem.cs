@@ -167,8 +167,7 @@ public class ProjectileCollisionSystem : MonoBehaviour
 		EnemyCollisionSystem enemyCollisionSystem = returnedCollider.GetComponent<EnemyCollisionSystem> ();
 		EnemyHealthSystem enemyHealthSystem = returnedCollider.GetComponent<EnemyHealthSystem> ();
 		// Immune enemies get no damage, effects or event, and the projectile passes on unchanged.
-		bool immuneToBullets = enemyCollisionSystem.immuneToBullets;
-		if (!immuneToBullets)
+		if (!enemyCollisionSystem.immuneToBullets)
 		{
 			// Resistance is read before Hit, so any change Hit makes is not used for the shake
 			// check below.

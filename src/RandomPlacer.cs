@@ -54,8 +54,6 @@ public class RandomPlacer : MonoBehaviour
             createAndPosition = true;
             setSortingOrder = true;
             setColors = true;
-
-            setColors = true;
         }
 
 		if(createAndPosition)

@@ -86,8 +86,7 @@ public class ShieldProvider : MonoBehaviour {
 					worldCollider.enabled = false;
 					transform.DOScale(sucking_scaleDestination, sucking_duration).SetEase(sucking_easeType).OnComplete(DestroySelf);
                     for (int i = 0; i < attachedSpriteRenderers.Count; i++) {
-                        SpriteRenderer attachedSpriteRenderer = attachedSpriteRenderers[i];
-                        attachedSpriteRenderer.DOFade(0f, sucking_duration).SetEase(sucking_easeType);
+                        attachedSpriteRenderers[i].DOFade(0f, sucking_duration).SetEase(sucking_easeType);
                     }
 					playerShield.EnableShield();
 					// Set last, but all work above runs synchronously, so a second touch still
