@@ -63,42 +63,42 @@ public class AttachedSpriteRenderers : MonoBehaviour
 			// Here we go already....
 			for (int i = 0; i < attached_SP.Count; i ++)
 			{
-				Color attV_color = attached_SP [i].color;
+				Color attachedColor = attached_SP [i].color;
 
 				if (r)
-					attV_color = new Color (currentColor.r, attV_color.g, attV_color.b, attV_color.a);
+					attachedColor = new Color (currentColor.r, attachedColor.g, attachedColor.b, attachedColor.a);
 
 				if (g)
-					attV_color = new Color (attV_color.r, currentColor.g, attV_color.b, attV_color.a);
+					attachedColor = new Color (attachedColor.r, currentColor.g, attachedColor.b, attachedColor.a);
 
 				if (b)
-					attV_color = new Color (attV_color.r, attV_color.g, currentColor.b, attV_color.a);
+					attachedColor = new Color (attachedColor.r, attachedColor.g, currentColor.b, attachedColor.a);
 
 				if (a)
-					attV_color = new Color (attV_color.r, attV_color.g, attV_color.b, currentColor.a);
+					attachedColor = new Color (attachedColor.r, attachedColor.g, attachedColor.b, currentColor.a);
 
-				attached_SP [i].color = attV_color;
+				attached_SP [i].color = attachedColor;
 			}
 
 			if (includeChildren && children_SP != null)
 			{
 				for (int i = 0; i < children_SP.Length; i ++)
 				{
-					Color attV_color = children_SP [i].color;
+					Color attachedColor = children_SP [i].color;
 					
 					if (r)
-						attV_color = new Color (currentColor.r, attV_color.g, attV_color.b, attV_color.a);
+						attachedColor = new Color (currentColor.r, attachedColor.g, attachedColor.b, attachedColor.a);
 					
 					if (g)
-						attV_color = new Color (attV_color.r, currentColor.g, attV_color.b, attV_color.a);
+						attachedColor = new Color (attachedColor.r, currentColor.g, attachedColor.b, attachedColor.a);
 					
 					if (b)
-						attV_color = new Color (attV_color.r, attV_color.g, currentColor.b, attV_color.a);
+						attachedColor = new Color (attachedColor.r, attachedColor.g, currentColor.b, attachedColor.a);
 					
 					if (a)
-						attV_color = new Color (attV_color.r, attV_color.g, attV_color.b, currentColor.a);
+						attachedColor = new Color (attachedColor.r, attachedColor.g, attachedColor.b, currentColor.a);
 					
-					children_SP [i].color = attV_color;
+					children_SP [i].color = attachedColor;
 				}
 			}
 		}

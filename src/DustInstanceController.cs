@@ -14,8 +14,8 @@ public class DustInstanceController : MonoBehaviour {
     [HideInInspector]
     public AtmosphereDustController dustController;
 
-    float intialTrailStartWidth;
-    float intialTrailEndWidth;
+    float initialTrailStartWidth;
+    float initialTrailEndWidth;
 
     public float velocityScale;
     public float speedAtFullScale;
@@ -38,8 +38,8 @@ public class DustInstanceController : MonoBehaviour {
         // One random factor for both widths keeps each trail's taper shape while varying
         // thickness.
         float startAndEndWidthFactor = Random.Range(0.1f, 1.0f);
-        intialTrailStartWidth = motionTrail.startWidth = motionTrail.startWidth * startAndEndWidthFactor;
-        intialTrailEndWidth = motionTrail.endWidth = motionTrail.endWidth * startAndEndWidthFactor;
+        initialTrailStartWidth = motionTrail.startWidth = motionTrail.startWidth * startAndEndWidthFactor;
+        initialTrailEndWidth = motionTrail.endWidth = motionTrail.endWidth * startAndEndWidthFactor;
         referenceVelocityGO_lastPosition = referenceVelocityGO.transform.position;
 	}
 
@@ -71,8 +71,8 @@ public class DustInstanceController : MonoBehaviour {
 
     public void FadeIn(float duration) {
         // Tweens back to the randomized Start widths, not the prefab's widths.
-        DOTween.To(() => motionTrail.startWidth, x => motionTrail.startWidth = x,intialTrailStartWidth, duration).SetEase(Ease.InOutQuad);
-        DOTween.To(() => motionTrail.endWidth, x => motionTrail.endWidth = x, intialTrailEndWidth, duration).SetEase(Ease.InOutQuad);
+        DOTween.To(() => motionTrail.startWidth, x => motionTrail.startWidth = x,initialTrailStartWidth, duration).SetEase(Ease.InOutQuad);
+        DOTween.To(() => motionTrail.endWidth, x => motionTrail.endWidth = x, initialTrailEndWidth, duration).SetEase(Ease.InOutQuad);
     }
 
     public void FadeOut(float duration) {

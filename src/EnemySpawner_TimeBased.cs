@@ -85,18 +85,18 @@ public class EnemySpawner_TimeBased : MonoBehaviour
     {
         if (GO_offsets.Count > 0)
         {
-            bool boolsArrayConsiderationBool = true;
+            bool awaitedEnemiesDestroyed = true;
 
             for (int i = 0; i < GO_offsets.Count; i++)
             {
                 if(!GO_offsets[i].destroyedAfterSpawn)
                 {
-                    boolsArrayConsiderationBool = false;
+                    awaitedEnemiesDestroyed = false;
                     break;
                 }
             }
 
-            if (boolsArrayConsiderationBool && !spawnInvoked && processedDelay >= 0)
+            if (awaitedEnemiesDestroyed && !spawnInvoked && processedDelay >= 0)
             {
                 Invoke("SpawnEnemy", processedDelay);
                 Invoke("RadarAddArrow", Mathf.Max(processedDelay + radar_addArrow_delay, 0));

@@ -304,10 +304,10 @@ public class LevelLoader : MonoBehaviour
 				levelAccumulator = GameObject.Find("LevelAccumulator");
 				// The true argument includes inactive children, because LevelActivator is looked
 				// up while it may still be inactive.
-				Transform[] _transform = levelAccumulator.GetComponentsInChildren<Transform>(true);
+				Transform[] levelTransforms = levelAccumulator.GetComponentsInChildren<Transform>(true);
 				// Exact ordinal name match. If no child has this name, Find returns null and the
 				// .gameObject access throws.
-				levelActivator = System.Array.Find(_transform, search => search.name.Equals("LevelActivator", System.StringComparison.Ordinal)).gameObject;
+				levelActivator = System.Array.Find(levelTransforms, search => search.name.Equals("LevelActivator", System.StringComparison.Ordinal)).gameObject;
 				levelActivator.SetActive(true);
 				// The player is found by name, and a later null check on this reference detects
 				// its death.

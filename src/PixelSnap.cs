@@ -18,9 +18,9 @@ public class PixelSnap : MonoBehaviour
         Vector3 newPos = transform.position;
 
         // Example with 0.05: x = 1.23 gives RoundToInt(24.6) = 25, so x becomes 1.25.
-        float xRounded = RoundToS(currentPos.x, unitsPerPixel);
-        float yRounded = RoundToS(currentPos.y, unitsPerPixel);
-        float zRounded = RoundToS(currentPos.z, unitsPerPixel);
+        float xRounded = RoundToStep(currentPos.x, unitsPerPixel);
+        float yRounded = RoundToStep(currentPos.y, unitsPerPixel);
+        float zRounded = RoundToStep(currentPos.z, unitsPerPixel);
 
         bool needsXSnap = currentPos.x != xRounded;
         bool needsYSnap = currentPos.y != yRounded;
@@ -34,10 +34,10 @@ public class PixelSnap : MonoBehaviour
     }
 
     /// <summary>
-    /// s must be nonzero; a zero step gives infinity or NaN.
+    /// step must be nonzero; zero gives infinity or NaN.
     /// </summary>
-    float RoundToS(float f, float s)
+    float RoundToStep(float value, float step)
     {
-        return Mathf.RoundToInt(f / s) * s;
+        return Mathf.RoundToInt(value / step) * step;
     }
 }

@@ -18,7 +18,7 @@ public class PlayerCollisionSystem : MonoBehaviour
 	private PauseGame pauseGame;
 	private Shaker camerasShaker;
 	private PlayerHealthSystem playerHealthSystem;
-	private Invincibility invincibilty;
+	private Invincibility invincibility;
 	private RippleEffect rippleEffect;
 
 	[Header("Effects Settings")]
@@ -46,7 +46,7 @@ public class PlayerCollisionSystem : MonoBehaviour
 		timeFreeze = systems.GetComponent<TimeFreeze> ();
 		camerasShaker = GameObject.Find ("CamerasShaker").GetComponent<Shaker> ();
 		playerHealthSystem = GetComponent<PlayerHealthSystem> ();
-		invincibilty = GetComponent<Invincibility> ();
+		invincibility = GetComponent<Invincibility> ();
 		pauseGame = GameObject.Find ("PauseGame").GetComponent<PauseGame> ();
 
 		// Strength 0 means no ripple, so no ripple camera is looked up. Values 1 to 3 select the
@@ -76,7 +76,7 @@ public class PlayerCollisionSystem : MonoBehaviour
 	{
 		// Hits are ignored while invincible, so one projectile touching for several frames only
 		// deals damage once per invincibility window.
-		if (damage > 0f && !invincibilty.invincible) {
+		if (damage > 0f && !invincibility.invincible) {
 			playerHealthSystem.AlterHealth (-damage);
 			isFlashing = true;
 			// Cancelling first makes a new hit restart the whole flash time instead of ending at
@@ -100,7 +100,7 @@ public class PlayerCollisionSystem : MonoBehaviour
 				onFatalHit.Invoke ();
 			}
 			camerasShaker.ShakeOrder (shakeIntensity, shakeTime);
-			invincibilty.Enable ();
+			invincibility.Enable ();
 
 			if (collisionSoundGroupName != string.Empty)
 				MasterAudio.PlaySound (collisionSoundGroupName);

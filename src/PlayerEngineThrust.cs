@@ -28,7 +28,7 @@ public class PlayerEngineThrust : MonoBehaviour
     public GameObject engineIdle_soundGroup;
     public GameObject engineDisable_soundGroup;
     PlaySoundResult engineIdle_SoundState;
-    Tweener endineIdleSoundFade_tweener;
+    Tweener engineIdleSoundFade_tweener;
     float engineIdleSound_initialVolume;
     public float engineDisable_idleSoundFadeOutDuration = 1.5f;
 
@@ -105,8 +105,8 @@ public class PlayerEngineThrust : MonoBehaviour
                 if(engineIdle_soundGroup && engineIdle_SoundState != null)
                 {
                     // Any running fade is killed first so two tweens don't fight over the volume.
-                    endineIdleSoundFade_tweener.Kill();
-                    endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.InOutQuad);
+                    engineIdleSoundFade_tweener.Kill();
+                    engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.InOutQuad);
                     // The volume is read right after the fade is created, so it keeps the level at
                     // that moment. FadeInEngineIdleSound restores this level, which is partial if
                     // an earlier fade was cut short.
@@ -163,8 +163,8 @@ public class PlayerEngineThrust : MonoBehaviour
                 fadeOut = engineDisable_idleSoundFadeOutDuration;
             }
 
-            endineIdleSoundFade_tweener.Kill();
-            endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0,fadeOut).SetEase(Ease.InOutQuad);
+            engineIdleSoundFade_tweener.Kill();
+            engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0,fadeOut).SetEase(Ease.InOutQuad);
             engineIdleSound_initialVolume = engineIdle_SoundState.ActingVariation.VarAudio.volume;
             Invoke("PauseEngineIdleSound",fadeOut);
         }
@@ -188,8 +188,8 @@ public class PlayerEngineThrust : MonoBehaviour
                 fadeOut = engineDisable_idleSoundFadeOutDuration;
             }
 
-            endineIdleSoundFade_tweener.Kill();
-            endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0,fadeOut).SetEase(Ease.InOutQuad);
+            engineIdleSoundFade_tweener.Kill();
+            engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(0,fadeOut).SetEase(Ease.InOutQuad);
             engineIdleSound_initialVolume = engineIdle_SoundState.ActingVariation.VarAudio.volume;
         }
     }
@@ -200,8 +200,8 @@ public class PlayerEngineThrust : MonoBehaviour
     /// </summary>
     public void FadeInEngineIdleSound()
     {
-        endineIdleSoundFade_tweener.Kill();
-        endineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(engineIdleSound_initialVolume,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.InOutQuad);
+        engineIdleSoundFade_tweener.Kill();
+        engineIdleSoundFade_tweener = engineIdle_SoundState.ActingVariation.VarAudio.DOFade(engineIdleSound_initialVolume,engineDisable_idleSoundFadeOutDuration).SetEase(Ease.InOutQuad);
     }
 
 }

@@ -193,9 +193,9 @@ public class ProjectileCollisionSystem : MonoBehaviour
 			if (resistance < 1)
 			{
 				camerasShaker.ShakeOrder (.25f, .1f);
-				Rigidbody2D returnedCollder_Rigidbody = returnedCollider.GetComponent<Rigidbody2D> ();
-				if (returnedCollder_Rigidbody)
-					returnedCollder_Rigidbody.AddForce (pushForce * selfRigidbody.velocity.normalized, ForceMode2D.Impulse);
+				Rigidbody2D returnedCollider_Rigidbody = returnedCollider.GetComponent<Rigidbody2D> ();
+				if (returnedCollider_Rigidbody)
+					returnedCollider_Rigidbody.AddForce (pushForce * selfRigidbody.velocity.normalized, ForceMode2D.Impulse);
 				MasterAudio.PlaySoundAndForget (impactSoundGroupName);
 			}
 			if (onCollisionEvent != null)

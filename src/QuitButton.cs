@@ -56,10 +56,10 @@ public class QuitButton : MonoBehaviour
 
     void Start()
     {
-        var level_Loader = GameObject.Find("LevelLoader");
-        if (level_Loader)
+        var levelLoaderObject = GameObject.Find("LevelLoader");
+        if (levelLoaderObject)
         {
-            levelLoader = level_Loader.GetComponent<LevelLoader>();
+            levelLoader = levelLoaderObject.GetComponent<LevelLoader>();
         }
         // Where Hide and Quit move the button back to: its local y when the scene starts.
         hideTween_position = transform.localPosition.y;

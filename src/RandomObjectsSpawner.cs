@@ -70,15 +70,15 @@ public class RandomObjectsSpawner : MonoBehaviour
         referenceRigidbody = referenceGO.GetComponent<Rigidbody2D>();
         spawningCircleSqrRadius = spawningPerimeter.radius * spawningPerimeter.radius;
 
-        // Maps the reference object's distance from the centre of TDOS_perimeter_min onto 0..refR.
-        // This value then interpolates the min/max spawn spacing between the two perimeter
-        // settings, clamped at both ends.
-        float refR = TDOS_perimeter_min.radius - TDOS_perimeter_max.radius;
+        // Maps the reference object's distance from the centre of TDOS_perimeter_min onto
+        // 0..perimeterGap. This value then interpolates the min/max spawn spacing between the two
+        // perimeter settings, clamped at both ends.
+        float perimeterGap = TDOS_perimeter_min.radius - TDOS_perimeter_max.radius;
         float distBetweenCenters = Vector2.Distance(referenceGO.transform.position, (new Vector2(TDOS_perimeter_min.transform.position.x, TDOS_perimeter_min.transform.position.y)) + TDOS_perimeter_min.offset);
-        float mRevX = HelperFunctions.ImageOf(distBetweenCenters, new Vector2(TDOS_perimeter_max.radius, 0f), new Vector2(TDOS_perimeter_min.radius, refR), true, refR, true, 0f);
+        float positionBetweenPerimeters = HelperFunctions.ImageOf(distBetweenCenters, new Vector2(TDOS_perimeter_max.radius, 0f), new Vector2(TDOS_perimeter_min.radius, perimeterGap), true, perimeterGap, true, 0f);
 
-        minTraveledDistanceOnSpawn = HelperFunctions.ImageOf(mRevX, new Vector2(0f, minTDOS_onPerimeter_min), new Vector2(refR, minTDOS_onPerimeter_max), true, minTDOS_onPerimeter_max, true, minTDOS_onPerimeter_min);
-        maxTraveledDistanceOnSpawn = HelperFunctions.ImageOf(mRevX, new Vector2(0f, maxTDOS_onPerimeter_min), new Vector2(refR, maxTDOS_onPerimeter_max), true, maxTDOS_onPerimeter_max, true, maxTDOS_onPerimeter_min);
+        minTraveledDistanceOnSpawn = HelperFunctions.ImageOf(positionBetweenPerimeters, new Vector2(0f, minTDOS_onPerimeter_min), new Vector2(perimeterGap, minTDOS_onPerimeter_max), true, minTDOS_onPerimeter_max, true, minTDOS_onPerimeter_min);
+        maxTraveledDistanceOnSpawn = HelperFunctions.ImageOf(positionBetweenPerimeters, new Vector2(0f, maxTDOS_onPerimeter_min), new Vector2(perimeterGap, maxTDOS_onPerimeter_max), true, maxTDOS_onPerimeter_max, true, maxTDOS_onPerimeter_min);
         // The first spawn distance has to be chosen here; Update only picks a new one after a
         // spawn.
         spawnAfterDistance = Random.Range(minTraveledDistanceOnSpawn, maxTraveledDistanceOnSpawn);
@@ -135,12 +135,12 @@ public class RandomObjectsSpawner : MonoBehaviour
     {
         if(referenceGO)
         {
-            float refR = TDOS_perimeter_min.radius - TDOS_perimeter_max.radius;
+            float perimeterGap = TDOS_perimeter_min.radius - TDOS_perimeter_max.radius;
             float distBetweenCenters = Vector2.Distance(referenceGO.transform.position, (new Vector2(TDOS_perimeter_min.transform.position.x, TDOS_perimeter_min.transform.position.y)) + TDOS_perimeter_min.offset);
-            float mRevX = HelperFunctions.ImageOf(distBetweenCenters, new Vector2(TDOS_perimeter_max.radius, 0f), new Vector2(TDOS_perimeter_min.radius, refR), true, refR, true, 0f);
+            float positionBetweenPerimeters = HelperFunctions.ImageOf(distBetweenCenters, new Vector2(TDOS_perimeter_max.radius, 0f), new Vector2(TDOS_perimeter_min.radius, perimeterGap), true, perimeterGap, true, 0f);
 
-            minTraveledDistanceOnSpawn = HelperFunctions.ImageOf(mRevX, new Vector2(0f, minTDOS_onPerimeter_min), new Vector2(refR, minTDOS_onPerimeter_max), true, minTDOS_onPerimeter_max, true, minTDOS_onPerimeter_min);
-            maxTraveledDistanceOnSpawn = HelperFunctions.ImageOf(mRevX, new Vector2(0f, maxTDOS_onPerimeter_min), new Vector2(refR, maxTDOS_onPerimeter_max), true, maxTDOS_onPerimeter_max, true, maxTDOS_onPerimeter_min);
+            minTraveledDistanceOnSpawn = HelperFunctions.ImageOf(positionBetweenPerimeters, new Vector2(0f, minTDOS_onPerimeter_min), new Vector2(perimeterGap, minTDOS_onPerimeter_max), true, minTDOS_onPerimeter_max, true, minTDOS_onPerimeter_min);
+            maxTraveledDistanceOnSpawn = HelperFunctions.ImageOf(positionBetweenPerimeters, new Vector2(0f, maxTDOS_onPerimeter_min), new Vector2(perimeterGap, maxTDOS_onPerimeter_max), true, maxTDOS_onPerimeter_max, true, maxTDOS_onPerimeter_min);
 
             if (usePool)
             {

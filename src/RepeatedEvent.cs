@@ -32,10 +32,10 @@ public class RepeatedEvent : MonoBehaviour
 
     void Start()
     {
-        var cameras_shaker = GameObject.Find("CamerasShaker");
-        if (cameras_shaker)
+        var camerasShakerObject = GameObject.Find("CamerasShaker");
+        if (camerasShakerObject)
         {
-            camerasShaker = cameras_shaker.GetComponent<Shaker>();
+            camerasShaker = camerasShakerObject.GetComponent<Shaker>();
         }
 
         if (onStart)

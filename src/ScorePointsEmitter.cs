@@ -275,10 +275,10 @@ public class ScorePointsEmitter : MonoBehaviour
 		scorePointsGOs [scorePointsGOs.Count - 1].transform.parent = scorePointsAccumulator.transform; // Make it child, of the accumulator, so level gets tidy!
 		scorePointsGOs [scorePointsGOs.Count - 1].transform.position = transform.position; // Start its trajectory, from the position of the Emitter!
 
-		ScorePointController sPCont = scorePointsGOs [scorePointsGOs.Count - 1].GetComponent <ScorePointController> ();
+		ScorePointController scorePointController = scorePointsGOs [scorePointsGOs.Count - 1].GetComponent <ScorePointController> ();
 
-		sPCont.SetMultiplier (multiplier);
-		sPCont.scoreEarned_sound = scoreEarned_sound;
+		scorePointController.SetMultiplier (multiplier);
+		scorePointController.scoreEarned_sound = scoreEarned_sound;
 	}
 
 	public void ShowDestroyedMultiplierText ()
