@@ -47,7 +47,7 @@ public class CreateBGParts : MonoBehaviour
 		
 		accumulator.transform.localPosition = Vector3.zero;
 		accumulator.transform.localEulerAngles = Vector3.zero;
-		accumulator.transform.localScale = new Vector3 (1, 1, 1);
+		accumulator.transform.localScale = Vector3.one;
 		
 		pixelsPerUnit = BGPartPrefab.GetComponent <SpriteRenderer> ().sprite.pixelsPerUnit;
 		
@@ -58,7 +58,7 @@ public class CreateBGParts : MonoBehaviour
 		GameObject BGPart; // To provide instances !
 		
 		Vector3 partPosition = new Vector3 (transform.position.x, transform.position.y, transform.position.z + BGPartPrefab.transform.position.z);
-		Vector3 depictedScale = new Vector3 (1, 1, 1);
+		Vector3 depictedScale = Vector3.one;
 		
 		for (int i = 0; i < requestedPartsX; i ++)
 		{
@@ -98,7 +98,7 @@ public class CreateBGParts : MonoBehaviour
 	
 	private Vector3 PixelPerfectScale (GameObject GO)
 	{
-		Vector3 scale = new Vector3 (1, 1, 1);
+		Vector3 scale = Vector3.one;
 
 		// Scales by distance from the camera relative to the camera's distance from z = 0. With
 		// the camera at z = -10, a tile at z = 10 gets scale 2, keeping its on-screen size.

@@ -202,7 +202,7 @@ public class LevelLoader : MonoBehaviour
 		if (pressText_SP.gameObject.activeInHierarchy) {
 			// Snaps to scale 1 and full alpha so the opaque hold starts from exact values,
 			// whatever the ease left behind.
-			pressText_SP.transform.localScale = new Vector3(1,1,1);
+			pressText_SP.transform.localScale = Vector3.one;
 			pressText_SP.color = new Color(
 									pressText_SP.color.r,
 									pressText_SP.color.g,

@@ -36,7 +36,7 @@ public class MaintainPixelPerfectScale : MonoBehaviour
         rectTransform = GetComponent<RectTransform>();
         if (!rectTransform)
         {
-            desiredScale = new Vector3(1f, 1f, 1f);
+            desiredScale = Vector3.one;
             desiredDistance = -Camera.main.transform.position.z;
 
             float currentDist = transform.position.z - Camera.main.transform.position.z;
@@ -54,7 +54,7 @@ public class MaintainPixelPerfectScale : MonoBehaviour
 
         else
         {
-            desiredScale = new Vector3(1f, 1f, 1f);
+            desiredScale = Vector3.one;
             desiredDistance = -Camera.main.transform.position.z;
 
             float currentDist = rectTransform.position.z - Camera.main.transform.position.z;

@@ -41,7 +41,7 @@ public class MaintainPixelPerfectScale_EditMode : MonoBehaviour
         rectTransform = GetComponent<RectTransform>();
         if (!rectTransform)
         {
-            desiredScale = new Vector3(1f, 1f, 1f);
+            desiredScale = Vector3.one;
             // The reference distance is the camera's distance to z = 0, so this divides by zero
             // when the camera sits at z = 0.
             desiredDistance = -Camera.main.transform.position.z;
@@ -59,7 +59,7 @@ public class MaintainPixelPerfectScale_EditMode : MonoBehaviour
 
         else
         {
-            desiredScale = new Vector3(1f, 1f, 1f);
+            desiredScale = Vector3.one;
             desiredDistance = -Camera.main.transform.position.z;
 
             float currentDist = rectTransform.position.z - Camera.main.transform.position.z;

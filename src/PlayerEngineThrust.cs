@@ -50,11 +50,11 @@ public class PlayerEngineThrust : MonoBehaviour
             accumulator.SetActive(true);
             for(int i=0; i<tweenedObjects_1.Count ; i++)
             {
-                tweenedObjects_1[i].transform.DOScale(new Vector2(1, 1), enable_duration).SetEase(enable_easeType);
+                tweenedObjects_1[i].transform.DOScale(Vector2.one, enable_duration).SetEase(enable_easeType);
             }
             for (int i = 0; i < tweenedObjects_2.Count; i++)
             {
-                tweenedObjects_2[i].transform.DOScale(new Vector2(1, 1), enable_duration).SetEase(enable_easeType);
+                tweenedObjects_2[i].transform.DOScale(Vector2.one, enable_duration).SetEase(enable_easeType);
             }
             // The shake has infinite duration, so it lasts until Disable calls StopShaking.
             camerasShaker.ShakeOrder(shakeIntensity, Mathf.Infinity);
@@ -85,7 +85,7 @@ public class PlayerEngineThrust : MonoBehaviour
         {
             for (int i = 0; i < tweenedObjects_1.Count; i++)
             {
-                tweenedObjects_1[i].transform.DOScale(new Vector2(0,0), disable_duration).SetEase(disable_easeType);
+                tweenedObjects_1[i].transform.DOScale(Vector2.zero, disable_duration).SetEase(disable_easeType);
             }
             for (int i = 0; i < tweenedObjects_2.Count; i++)
             {

@@ -581,11 +581,11 @@ public class PlayerGunner : MonoBehaviour
 			// Make sure not to overlap
 			if (projectileEnergyBleeding_1.transform.localScale.magnitude > 3.5f)
 			{
-				projectileEnergyBleeding_1.transform.localScale = new Vector3(0f , 0f , 0f);
+				projectileEnergyBleeding_1.transform.localScale = Vector3.zero;
 			}
 			if (projectileEnergyBleeding_2.transform.localScale.magnitude > 3.5f)
 			{
-				projectileEnergyBleeding_2.transform.localScale = new Vector3(0f , 0f , 0f);
+				projectileEnergyBleeding_2.transform.localScale = Vector3.zero;
 			}
 		}
 	}

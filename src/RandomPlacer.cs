@@ -139,7 +139,7 @@ public class RandomPlacer : MonoBehaviour
         accumulator.transform.parent = gameObject.transform;
         accumulator.transform.localPosition = Vector3.zero;
         accumulator.transform.localEulerAngles = Vector3.zero;
-        accumulator.transform.localScale = new Vector3(1f, 1f, 1f);
+        accumulator.transform.localScale = Vector3.one;
 
         int instancePrefabsIndex = 0;
 
