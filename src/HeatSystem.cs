@@ -219,7 +219,6 @@ public class HeatSystem : MonoBehaviour
         playerGunner = requestedGunner;
     }
 
-    #region New code
     public bool IsOverheated()
     {
         return overheatMode;
@@ -245,5 +244,4 @@ public class HeatSystem : MonoBehaviour
         // pitch or volume again.
         heatSoundFadingOut = true;
     }
-    #endregion
 }

@@ -435,7 +435,7 @@ public class PlayerGunner : MonoBehaviour
 		// B. Adjustments
 		new_projectile.transform.parent = accumulator.transform;
 
-		// >> New: spawning in the right place >> Kind of buggy but works well enough
+		// >> Spawning in the right place >> Kind of buggy but works well enough
 		float effectiveProjectileSize = ejectorSlot.visualSize;
 		// Moves the spawn point forward along the propulsion direction by twice the visual size; a
 		// size of 0.25 adds 0.5 units past the spawn radius.
